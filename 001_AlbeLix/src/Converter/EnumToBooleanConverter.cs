@@ -1,0 +1,43 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Markup;
+
+namespace AlbeLix.Converter
+{
+    [ValueConversion(typeof(Enum), typeof(bool))]
+    public class EnumToBooleanConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            string parameterString = parameter as string;
+            if (parameterString == null)
+                return DependencyProperty.UnsetValue;
+
+            if (value == null)
+                return DependencyProperty.UnsetValue;
+
+            // Undefined values, such as unnamed flag combinations, give UnsetValue instead of a
+            // false match.
+            if (!Enum.IsDefined(value.GetType(), value))
+                return DependencyProperty.UnsetValue;
+
+            // The parameter must name a member of the value's enum, else Parse throws.
+            object parameterValue = Enum.Parse(value.GetType(), parameterString);
+
+            return parameterValue.Equals(value);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            string parameterString = parameter as string;
+            if (parameterString == null)
+                return DependencyProperty.UnsetValue;
+
+            // Returns the parameter's member whatever the bool is, so an unchecked radio button
+            // also writes it back.
+            return Enum.Parse(targetType, parameterString);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using AbGui.Controls.Dialogs.AbMessageBox.Interfaces;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace EasyBackup.View.Controls
+{
+    /// <summary>
+    /// Interaction logic for ResumeOldBackupPopup.xaml
+    /// </summary>
+    public partial class ResumeOldBackupPopup : UserControl, IAbMessageBoxResultCommand
+    {
+        //---PUBLIC---
+        public event ButtonClicked ButtonClicked;
+
+        //---CTOR---
+        public ResumeOldBackupPopup()
+        {
+            InitializeComponent();
+        }
+
+        //---PRIVATE---
+        private void Button_Click(object sender, RoutedEventArgs e)
+        {
+            ButtonClicked?.Invoke(this, new MessageBoxResultArgs(MessageBoxResult.Cancel));
+        }
+
+        private void Button_Click_1(object sender, RoutedEventArgs e)
+        {
+            ButtonClicked?.Invoke(this, new MessageBoxResultArgs(MessageBoxResult.OK));
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using AbGui.Controls.Dialogs.AbMessageBox;
+using EasyBackup.ViewModel.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+
+namespace EasyBackup.ViewModel.Commands
+{
+    class DeleteBackupCommand : ICommand
+    {
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            // The parameter must be a BackupCommand; null or another type throws here.
+            var id = (parameter as BackupCommand).Settings.BackupID;
+            var jobs = MainViewModel.getInstance().BackupJobs.Jobs;
+            MainViewModel.getInstance().BackupJobs.Jobs.Remove(id);
+            var modelJobs = MainViewModel.getInstance().BackupJobs.Jobs;
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace AbRsyncAPI
+{
+    /// <summary>
+    /// Event arguments for the <see cref="RsyncAPI"/> class.
+    /// </summary>
+    public class RsyncEventArgs : EventArgs
+    {
+        /// <summary>
+        /// Creates a new instance of RsyncEventArgs class.
+        /// </summary>
+        /// <param name="filePath">Rsync message data.</param>
+        public RsyncEventArgs(string filePath)
+        {
+            // Holds any rsync message: a copied path, error text or a status line.
+            RSyncMessage = filePath;
+        }
+
+        public string RSyncMessage { get; }
+    }
+}

@@ -1,3 +1,4 @@
+using AbLog.Commons.Interfaces;
 using AlbeLix.Models;
 using System;
 using System.IO;
@@ -154,7 +155,7 @@ namespace AlbeLix.Helper
         /// Returns null when no install folder is found, so callers must check before starting the
         /// executable.
         /// </summary>
-        public static string GetNordaZaPath(AppInformation appInfo, bool includeFileName = true, CytaLin.Commons.Interfaces.ICytaLin log = null)
+        public static string GetNordaZaPath(AppInformation appInfo, bool includeFileName = true, IAbLog log = null)
         {
             var path = GetInstallFolderPath(appInfo, log);
             if (string.IsNullOrEmpty(path))
@@ -178,7 +179,7 @@ namespace AlbeLix.Helper
         /// first and then the 64-bit view only on 64-bit Windows. Returns null if no key has an
         /// existing InstallLocation.
         /// </summary>
-        public static string GetInstallFolderPath(AppInformation appInfo, CytaLin.Commons.Interfaces.ICytaLin log = null)
+        public static string GetInstallFolderPath(AppInformation appInfo, IAbLog log = null)
         {
             if (appInfo == null)
             {
@@ -232,7 +233,7 @@ namespace AlbeLix.Helper
         /// Opens Uninstall\&lt;id&gt; under HKLM in the given view. Any registry error is logged
         /// and turns into null, so callers cannot tell "missing" from "denied".
         /// </summary>
-        private static RegistryKey getAppSetupAppId(CytaLin.Commons.Interfaces.ICytaLin log, RegistryView registryView, string appSetupAppId, bool writeableKey = false)
+        private static RegistryKey getAppSetupAppId(IAbLog log, RegistryView registryView, string appSetupAppId, bool writeableKey = false)
         {
             try
             {

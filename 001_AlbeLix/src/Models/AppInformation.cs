@@ -17,11 +17,11 @@ namespace AlbeLix.Models
         /// </summary>
         public AppInformation()
         {
-            Features = new Features();
+            Features = new AppFeatures();
         }
-        private Features _features;
+        private AppFeatures _features;
 
-        public Features Features
+        public AppFeatures Features
         {
             get => _features;
             set => _features = value;

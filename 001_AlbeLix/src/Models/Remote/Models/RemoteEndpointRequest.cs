@@ -1,0 +1,7 @@
+namespace AlbeLix.Models.Remote.Models {
+    /// <summary>
+    /// One request handed to an IRemoteEndpoint.
+    /// </summary>
+    public class RemoteEndpointRequest {
+    }
+}

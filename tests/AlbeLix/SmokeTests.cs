@@ -1,0 +1,14 @@
+using AlbeLix.Models;
+using Xunit;
+
+namespace EasyBackup.Tests.AlbeLix
+{
+    public class SmokeTests
+    {
+        [Fact]
+        public void Smoke()
+        {
+            Assert.NotNull(new AppInformation().Features);
+        }
+    }
+}

@@ -25,7 +25,7 @@ namespace EasyBackup.Helpers
 
                 case Period.Monthly:
                     var dayOfMonth = settings.MonthlyDay;
-                    nextDate = FindNextDayOfMonth(dayOfMonth, GetStartDateOrNextDate(settings.StartingOn + backupTime, DateTime.Today.AddMonths(1), backupTime));
+                    nextDate = FindNextDayOfMonth(dayOfMonth, GetStartDateOrNextDate(settings.StartingOn + backupTime, DateTime.Today.AddDays(1), backupTime));
                     break;
             }
 
@@ -48,7 +48,7 @@ namespace EasyBackup.Helpers
         {
             var startDayOfWeek = startDate.DayOfWeek;
             var laterDays = days.Where(x => x >= startDayOfWeek);
-            var day = laterDays.Any() ? laterDays.First() : days.FirstOrDefault();
+            var day = laterDays.Any() ? laterDays.Min() : days.Min();
             while (startDate.DayOfWeek != day)
             {
                 startDate = startDate.AddDays(1);

@@ -1,4 +1,3 @@
-using AbCloud.GUI;
 using AbDefault;
 using AbLanguage.Interface;
 using AbLog.Commons.Interfaces;
@@ -62,7 +61,7 @@ namespace EasyBackup.Helpers
             return GetBackupFolderPathsFromPath(backupFolderPath, includeIncomplete);
         }
 
-        public static IEnumerable<string> GetBackupFolderPathsFromPath(string backupFolderPath, bool includeIncomplete)
+        public static IEnumerable<string> GetBackupFolderPathsFromPath(string backupFolderPath, bool includeIncomplete = false)
         {
             IEnumerable<ZlpDirectoryInfo> dayDirs = ZlpIOHelper.GetDirectories(backupFolderPath, "*").AsEnumerable();
             if (!includeIncomplete)

@@ -30,7 +30,7 @@ namespace EasyBackup.Helpers
             }
         }
 
-        public static string EnsureTrailingBackslash(string path)
+        public static string EnsureTrailingBackslash(this string path)
         {
             EnsureTrailingBackslash(ref path);
             return path;

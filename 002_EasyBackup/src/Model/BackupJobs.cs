@@ -62,6 +62,8 @@ namespace EasyBackup.Model
                     },
                 };
                 jobs.AutomaticBackupCommand = autoBackup;
+                jobs.Jobs.Add(id, autoBackup);
+                jobs.Save();
             }
 
             jobs.SynchronizeAutomaticBackupCommand();

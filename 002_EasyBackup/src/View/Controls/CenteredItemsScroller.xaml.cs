@@ -1,3 +1,4 @@
+using EasyBackup.View.Extensions;
 using EasyBackup.Helpers;
 using System.Collections;
 using System.Collections.Generic;

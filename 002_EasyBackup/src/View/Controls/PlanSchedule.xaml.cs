@@ -1,6 +1,5 @@
 using AbDefault;
 using AbGui.Controls;
-using EasyBackup.Model.Plans;
 using EasyBackup.View.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -47,7 +47,7 @@ namespace EasyBackup.View.Extensions
         /// <param name="maxWidth">指定最大宽度, 为null时使用实际宽度</param>
         /// <param name="maxHeight">指定最大高度, 为null时使用实际高度</param>
         /// <returns></returns>
-        public static bool NeedsTrim(TextBlock textBlock, string text = null, double? maxWidth = null, double? maxHeight = null)
+        public static bool NeedsTrim(this TextBlock textBlock, string text = null, double? maxWidth = null, double? maxHeight = null)
         {
             if (text == string.Empty)
                 return false;

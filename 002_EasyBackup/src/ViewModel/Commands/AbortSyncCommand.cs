@@ -35,12 +35,12 @@ namespace EasyBackup.ViewModel.Commands
             // In order: the running sync is aborted, the ongoing flag is cleared, the ongoing view
             // model is cleaned up, and only then is the aborted popup shown. All of this goes
             // through the MainViewModel singleton.
-            ViewModels.MainViewModel.getInstance().RsyncAPI.AbortSync();
-            ViewModels.MainViewModel.getInstance().OngoingBackup = false;
+            ViewModels.MainViewModel.GetInstance().RsyncAPI.AbortSync();
+            ViewModels.MainViewModel.GetInstance().OngoingBackup = false;
 
-            ViewModels.MainViewModel.getInstance().OngoingModel.Cleanup();
+            ViewModels.MainViewModel.GetInstance().OngoingBackupViewModel.Cleanup();
 
-            AbGui.Controls.Dialogs.AbMessageBox.AbMessageBox.ShowInternal(new BackupAbortedPopup());
+            AbGui.Controls.Dialogs.AbMessageBox.AbMessageBox.ShowDialog(new BackupAbortedPopup());
         }
         #endregion
     }

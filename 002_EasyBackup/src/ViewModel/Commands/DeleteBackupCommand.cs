@@ -20,9 +20,9 @@ namespace EasyBackup.ViewModel.Commands
         {
             // The parameter must be a BackupCommand; null or another type throws here.
             var id = (parameter as BackupCommand).Settings.BackupID;
-            var jobs = MainViewModel.getInstance().BackupJobs.Jobs;
-            MainViewModel.getInstance().BackupJobs.Jobs.Remove(id);
-            var modelJobs = MainViewModel.getInstance().BackupJobs.Jobs;
+            var jobs = MainViewModel.GetInstance().BackupJobs.Jobs;
+            MainViewModel.GetInstance().BackupJobs.Jobs.Remove(id);
+            var modelJobs = MainViewModel.GetInstance().BackupJobs.Jobs;
         }
     }
 }

@@ -1,3 +1,4 @@
+using EasyBackup.Model.Enums;
 using EasyBackup.ViewModel.ViewModels;
 using System;
 using System.Threading;
@@ -24,7 +25,7 @@ namespace EasyBackup.ViewModel.Commands
                 Thread.Sleep(500);
                 AlbeLix.Helper.ViewHelper.ExecuteOnGuiThread(new Action(() =>
                 {
-                    MainViewModel.getInstance().setCurrentView(EBViewKind.BackupFinished, null);
+                    MainViewModel.GetInstance().SetCurrentView(EBViewKind.BackupFinished, null);
                 }));
             });
 

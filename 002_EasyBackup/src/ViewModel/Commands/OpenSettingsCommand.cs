@@ -1,3 +1,4 @@
+using EasyBackup.Model.Enums;
 using EasyBackup.ViewModel.ViewModels;
 using System;
 using System.Windows.Input;
@@ -18,7 +19,7 @@ namespace EasyBackup.ViewModel.Commands
         /// </summary>
         public void Execute(object parameter)
         {
-            MainViewModel.getInstance().setCurrentView(EBViewKind.Settings, null);
+            MainViewModel.GetInstance().SetCurrentView(EBViewKind.Settings, null);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AbAutostartManager;
 using AlbeLix.Commands;
 using AlbeLix.Helper;
 using AlbeLix.ViewModels;
@@ -74,7 +73,6 @@ namespace EasyBackup.ViewModel.ViewModels
             IsDebug = AbstractApplication.AppInformation.DebugMode;
 
             RsyncAPI = new RsyncAPI();
-            RsyncAPI.ProcessFinished += ApiFinished;
 
             OngoingBackupViewModel = new OngoingBackupViewModel(AbstractApplication.Log, RsyncAPI);
 
@@ -177,7 +175,7 @@ namespace EasyBackup.ViewModel.ViewModels
                     break;
                 case EBViewKind.EditBackup:
                     _currentView = new CreateBackupView(optionalArgument as BackupCommand, true);
-                    SelectedView = Enum.GetName(typeof(EBViewKind), EBViewKind.CreateBackup);
+                    SelectedView = Enum.GetName(typeof(EBViewKind), EBViewKind.EditBackup);
                     break;
                 case EBViewKind.Settings:
                     SelectedView = Enum.GetName(typeof(EBViewKind), EBViewKind.Settings);
@@ -336,7 +334,12 @@ namespace EasyBackup.ViewModel.ViewModels
         private void ExecuteManualBackup(object sender, ElapsedEventArgs e)
         {
             string id = ((BackupTimer)sender).BackupID;
-            if (BackupJobs.Jobs.ContainsKey(id))
+            // The timer interval is capped, so a date further away sets the timer again.
+            if (BackupJobs.NextBackups.TryGetValue(id, out DateTime next) && next > DateTime.Now)
+            {
+                ConfigureTimer(id);
+            }
+            else if (BackupJobs.Jobs.ContainsKey(id))
             {
                 if (!OngoingBackup)
                 {
@@ -358,7 +361,10 @@ namespace EasyBackup.ViewModel.ViewModels
             ((BackupCommand)sender).WillBeExecuted -= ChangeView;
         }
 
-        private void ApiFinished(object sender, EventArgs e)
+        /// <summary>
+        /// Called by a backup run after any end; starts the next queued job.
+        /// </summary>
+        internal void ApiFinished(object sender, EventArgs e)
         {
             OngoingBackup = false;
             if (_backupQueue.Count > 0)

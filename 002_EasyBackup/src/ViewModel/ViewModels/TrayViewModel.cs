@@ -12,7 +12,7 @@ using EasyBackup.View.Controls;
 using EasyBackup.View.Notifications;
 using EasyBackup.View.Windows;
 using EasyBackup.ViewModel.Commands;
-using RsyncAPI;
+using AbRsyncAPI;
 using System;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;

@@ -30,7 +30,6 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         }
 
 
-        BackupCommandSettings.BackupType type;
         /// <summary>
         /// Opens Windows selection dialog
         /// </summary>

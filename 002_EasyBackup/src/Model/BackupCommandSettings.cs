@@ -1,8 +1,12 @@
-using EasyBackup.ViewModel.ViewModels;
+using EasyBackup.Helpers;
+using EasyBackup.Model.Enums;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text.Json.Serialization;
 
-namespace EasyBackup.ViewModel.Commands
+namespace EasyBackup.Model
 {
     /// <summary>
     /// Settings of one backup job, filled by the setup steps. Defaults: all four file categories
@@ -13,9 +17,7 @@ namespace EasyBackup.ViewModel.Commands
         /// <summary>
         /// Kind of target the job writes to.
         /// </summary>
-        public enum BackupType { USB, NETWORK, LOCAL, DEFAULT };
         public BackupType Type { get; set; }
-        public bool IsDefaultBackup { get; set; }
 
         /// <summary>
         /// DeleteBackupCommand removes the job from BackupJobs.Jobs by this ID.
@@ -44,6 +46,26 @@ namespace EasyBackup.ViewModel.Commands
         /// Collection of folders that are to be backed up
         /// </summary>
         public ObservableCollection<string> BackupFolders { get; set; } = new ObservableCollection<string>();
+        /// <summary>
+        /// Unchecked subfolders that are left out, keyed by the backed up folder
+        /// </summary>
+        public Dictionary<string, List<string>> ExcludedFolders { get; set; } = new Dictionary<string, List<string>>();
+
+        /// <summary>
+        /// The enabled default folders followed by the custom folders
+        /// </summary>
+        public IEnumerable<string> GetEffectiveBackupFolders()
+        {
+            var defaultFolders = new List<DefaultFolder>();
+            if (UseDocuments) defaultFolders.Add(DefaultFolder.Documents);
+            if (UseImages) defaultFolders.Add(DefaultFolder.Images);
+            if (UseMusic) defaultFolders.Add(DefaultFolder.Music);
+            if (UseVideos) defaultFolders.Add(DefaultFolder.Videos);
+
+            var folders = PathHelper.GetDefaultBackupFolders(defaultFolders, null).Select(f => f.Path).Where(p => !string.IsNullOrEmpty(p)).ToList();
+            folders.AddRange(BackupFolders.Where(f => !folders.Contains(f)));
+            return folders;
+        }
         #endregion
 
         #region Naming Tab
@@ -69,7 +91,7 @@ namespace EasyBackup.ViewModel.Commands
         /// <summary>
         /// Period that specifies how frequent the backup shall be backed up
         /// </summary>
-        public Period BackupPeriod { get; set; } = Period.manual;
+        public Period BackupPeriod { get; set; } = Period.Manual;
         /// <summary>
         /// Time value for the hour, how often the backup should be backed up
         /// </summary>
@@ -79,9 +101,17 @@ namespace EasyBackup.ViewModel.Commands
         /// </summary>
         public int BackupMinute { get; set; }
         /// <summary>
-        /// Time value for the day of week value, how often the backup should be backed up
+        /// The days of week a weekly backup runs on
         /// </summary>
-        public DayOfWeek BackupDay { get; set; } = DayOfWeek.Monday;
+        public List<DayOfWeek> BackupDays { get; set; } = new List<DayOfWeek> { DayOfWeek.Monday };
+        /// <summary>
+        /// The day of month a monthly backup runs on
+        /// </summary>
+        public int MonthlyDay { get; set; } = 1;
+        /// <summary>
+        /// The first day the schedule starts on
+        /// </summary>
+        public DateTime? StartingOn { get; set; }
         #endregion
         #region Other Settings
         /// <summary>
@@ -93,6 +123,7 @@ namespace EasyBackup.ViewModel.Commands
         /// <summary>
         /// The rsync api instance that this backup job uses internally
         /// </summary>
+        [JsonIgnore]
         public AbRsyncAPI.RsyncAPI RsyncApi { get; set; }
     }
 }

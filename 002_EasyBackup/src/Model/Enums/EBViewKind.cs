@@ -1,7 +1,7 @@
-namespace EasyBackup.ViewModel.ViewModels
+namespace EasyBackup.Model.Enums
 {
     /// <summary>
-    /// Views that the main view model switches between through setCurrentView.
+    /// Views that the main view model switches between through SetCurrentView.
     /// </summary>
     public enum EBViewKind
     {
@@ -15,6 +15,9 @@ namespace EasyBackup.ViewModel.ViewModels
         Test,
         OngoingBackup,
         Expert,
-        EditBackup
+        EditBackup,
+        SelectBackupType,
+        DevView,
+        BackupAutomation
     }
 }

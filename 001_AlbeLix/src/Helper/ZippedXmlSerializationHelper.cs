@@ -18,32 +18,32 @@ namespace AlbeLix.Helper
 				// target file is overwritten only after serialization succeeds.
 				using (ZipOutputStream outputStream = new ZipOutputStream(memoryStream))
 				{
+					if (password != null)
+					{
+						// An empty password is still applied, unlike the JSON helper.
+						outputStream.Password = password;
+					}
+
+					ZipEntry entry = new ZipEntry(name) { DateTime = DateTime.Now };
+					outputStream.PutNextEntry(entry);
+
+					var serializer = new XmlSerializer(obj.GetType());
+					serializer.Serialize(outputStream, obj);
+
+					outputStream.CloseEntry();
+					outputStream.Finish();
+
+					// Finish must come before the copy so the central directory is already in
+					// the buffer.
+					memoryStream.Seek(0, SeekOrigin.Begin);
 					using (FileStream fileStream = new FileStream(zip, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
 					{
-						if (password != null)
-						{
-							// An empty password is still applied, unlike the JSON helper.
-							outputStream.Password = password;
-						}
-
-						ZipEntry entry = new ZipEntry(name) { DateTime = DateTime.Now };
-						outputStream.PutNextEntry(entry);
-
-						var serializer = new XmlSerializer(obj.GetType());
-						serializer.Serialize(outputStream, obj);
-
-						outputStream.CloseEntry();
-						outputStream.Finish();
-
-						// Finish must come before the copy so the central directory is already in
-						// the buffer.
-						memoryStream.Seek(0, SeekOrigin.Begin);
 						memoryStream.CopyTo(fileStream);
 
 						fileStream.Close();
-						outputStream.Close();
-						memoryStream.Close();
 					}
+					outputStream.Close();
+					memoryStream.Close();
 				}
 			}
 		}

@@ -141,7 +141,7 @@ namespace AlbeLix.Models
 
         public Purpose Purpose
         {
-            get => Purpose.Shop;
+            get => _purpose;
             set => _purpose = value;
         }
 

@@ -23,7 +23,7 @@ namespace ZetaLongPaths
             {
                 return path1;
             }
-            return path1.TrimEnd('\\', '/') + "\\" + path2.TrimStart('\\', '/');
+            return path1.TrimEnd('\\', '/') + Path.DirectorySeparatorChar + path2.TrimStart('\\', '/');
         }
 
         public static string Combine(string path1, string path2, string path3, params string[] paths)

@@ -21,7 +21,7 @@ namespace EasyBackup.Model
         public bool DoNotShowAgainWarningDialogForVersion16 { get; set; }
         public string? BackupID { get; set; }
         public string? ManualBackupID { get; set; }
-        public ObservableCollection<string> BackupFolders { get; } = new ObservableCollection<string>();
+        public ObservableCollection<string> BackupFolders { get; set; } = new ObservableCollection<string>();
         public DateTime NextManualBackup { get; set; } = DateTime.Now.AddDays(-1);
         public DateTime LastBackup { get; set; } = DateTime.Now.AddDays(-1);
         public DateTime NextReminder { get; set; } = DateTime.Now.AddDays(-1);

@@ -16,6 +16,7 @@ using EasyBackup.Model;
 using EasyBackup.Model.Enums;
 using EasyBackup.View.Controls;
 using EasyBackup.ViewModel.ViewModels;
+using ZetaLongPaths;
 
 namespace EasyBackup.ViewModel.Commands
 {
@@ -84,7 +85,7 @@ namespace EasyBackup.ViewModel.Commands
                 return;
             }
 
-            var sources = Settings.GetEffectiveBackupFolders().Where(Directory.Exists).ToList();
+            var sources = Settings.GetEffectiveBackupFolders().Where(ZlpIOHelper.DirectoryExists).ToList();
             if (!sources.Any())
             {
                 ShowPopup(() => new EmptyBackupPopup());
@@ -109,7 +110,7 @@ namespace EasyBackup.ViewModel.Commands
                 ShowPopup(() => new NonNTFSformatPopup());
             }
 
-            if (!File.Exists(Path.Combine(root, StringConstants.CONFIG_FILE_NAME))
+            if (!ZlpIOHelper.FileExists(ZlpPathHelper.Combine(root, StringConstants.CONFIG_FILE_NAME))
                 && ShowPopup(() => new NewBackupPopup()) != MessageBoxResult.OK)
             {
                 return;
@@ -125,17 +126,17 @@ namespace EasyBackup.ViewModel.Commands
                 return;
             }
 
-            var target = Directory.GetDirectories(daysFolder, "!*").FirstOrDefault();
+            var target = ZlpIOHelper.GetDirectories(daysFolder, "!*").Select(d => d.FullName).FirstOrDefault();
             if (target != null
                 && ShowPopup(() => isManual ? new ResumeOldManualBackupPopup() : (IAbMessageBoxResultCommand)new ResumeOldBackupPopup()) != MessageBoxResult.OK)
             {
-                Directory.Delete(target, true);
+                ZlpIOHelper.DeleteDirectory(target, true);
                 target = null;
             }
-            target ??= Path.Combine(daysFolder, "!" + DateFolderHelper.GetFolderNameFromTimestamp());
-            Directory.CreateDirectory(target);
+            target ??= ZlpPathHelper.Combine(daysFolder, "!" + DateFolderHelper.GetFolderNameFromTimestamp());
+            ZlpIOHelper.CreateDirectory(target);
 
-            var log = new FileLog(Path.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(AbstractApplication.AppInformation),
+            var log = new FileLog(ZlpPathHelper.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(AbstractApplication.AppInformation),
                 StringConstants.BACKUP_LOG_FOLDER_NAME, StringConstants.BACKUP_LOG_FILE_PREFIX + "_" + DateFolderHelper.GetFolderNameFromTimestamp() + ".log"));
             log.Info($"Backup '{Settings.Name}' ({Settings.BackupID}) of {string.Join(", ", sources)} to {target}, linked to {link}");
 
@@ -196,10 +197,10 @@ namespace EasyBackup.ViewModel.Commands
         /// </summary>
         internal static string PrepareTarget(string root, string backupId)
         {
-            var configPath = Path.Combine(root, StringConstants.CONFIG_FILE_NAME);
-            if (!File.Exists(configPath))
+            var configPath = ZlpPathHelper.Combine(root, StringConstants.CONFIG_FILE_NAME);
+            if (!ZlpIOHelper.FileExists(configPath))
             {
-                Directory.CreateDirectory(root);
+                ZlpIOHelper.CreateDirectory(root);
                 var document = new XmlDocument();
                 var config = document.AppendChild(document.CreateElement("EasyBackup"));
                 config.AppendChild(document.CreateElement("ID")).InnerText = backupId;
@@ -213,10 +214,10 @@ namespace EasyBackup.ViewModel.Commands
             DateFolderHelper.GetFolderNamesFromConfig(root, out string days, out string weeks, out string months, out string years);
             foreach (var folder in new[] { days, weeks, months, years })
             {
-                Directory.CreateDirectory(Path.Combine(root, folder));
+                ZlpIOHelper.CreateDirectory(ZlpPathHelper.Combine(root, folder));
             }
 
-            return Path.Combine(root, days);
+            return ZlpPathHelper.Combine(root, days);
         }
 
         /// <summary>
@@ -244,7 +245,7 @@ namespace EasyBackup.ViewModel.Commands
         /// </summary>
         internal static string FinishBackupFolder(string target)
         {
-            var final = Path.Combine(Path.GetDirectoryName(target), Path.GetFileName(target).TrimStart('!'));
+            var final = ZlpPathHelper.Combine(ZlpPathHelper.GetDirectoryPathNameFromFilePath(target), ZlpPathHelper.GetFileNameFromFilePath(target).TrimStart('!'));
             if (final != target)
             {
                 Directory.Move(target, final);
@@ -289,8 +290,8 @@ namespace EasyBackup.ViewModel.Commands
         {
             try
             {
-                Directory.CreateDirectory(root);
-                var testFile = Path.Combine(root, Guid.NewGuid() + ".tmp");
+                ZlpIOHelper.CreateDirectory(root);
+                var testFile = ZlpPathHelper.Combine(root, Guid.NewGuid() + ".tmp");
                 File.WriteAllText(testFile, "test");
                 File.Delete(testFile);
                 return true;

@@ -54,9 +54,11 @@ namespace EasyBackup
             string settingsPath = ApplicationPathHelper.GetApplicationJsonSettingsPath(appInfo);
             Settings = AppSettings.Load(settingsPath) ?? new AppSettings(settingsPath);
 
-            MainViewModel mainViewModel = new MainViewModel();
-            View.Windows.MainWindow window = new View.Windows.MainWindow { DataContext = mainViewModel };
+            // The window's tray view model clears any notification, so it comes before the
+            // main view model, which may show the backup reminder.
+            View.Windows.MainWindow window = new View.Windows.MainWindow();
             MainWindow = window;
+            window.DataContext = new MainViewModel();
 
             _trayIcon = new NotifyIcon { Icon = SystemIcons.Application, Text = appInfo.Title, Visible = true };
             _trayIcon.MouseClick += (s, a) =>

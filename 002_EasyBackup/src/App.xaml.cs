@@ -47,7 +47,7 @@ namespace EasyBackup
             };
 
             AbstractApplication.AppInformation = appInfo;
-            AbstractApplication.Log = new FileLog(Path.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(appInfo), "Logs", "EasyBackup.log"));
+            AbstractApplication.Log = new FileLog(Path.Combine(ApplicationPathHelper.GetApplicationLocalAppDataPath(appInfo), "EasyBackup.log"));
             AbstractApplication.Language = new FileLanguage(Path.Combine(ApplicationPathHelper.GetApplicationPath(), "Language", "en-US.txt"));
             AbstractApplication.NotificationManager = new NotificationManager();
 

@@ -62,6 +62,8 @@ namespace EasyBackup.Tests.AlbeLix
             public readonly List<Exception> Errors = new List<Exception>();
             public readonly CountdownEvent Done = new CountdownEvent(2);
             public void Debug(string message) { }
+            public void Debug(string message, Exception exception) { }
+            public void Warn(string message, Exception exception) { }
             public void Info(string message) { }
             public void Warn(string message) { }
             public void Error(string message) { }

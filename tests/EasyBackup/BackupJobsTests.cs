@@ -41,7 +41,7 @@ namespace EasyBackup.Tests.EasyBackup
                 new object[] { settings.Name, settings.Type, settings.Drive, settings.UseMusic, settings.BackupPeriod, settings.StartingOn, settings.MonthlyDay });
             Assert.Equal(new[] { @"C:\Photos" }, settings.BackupFolders);
             Assert.Equal(new[] { @"C:\Photos\Raw" }, settings.ExcludedFolders[@"C:\Photos"]);
-            Assert.Equal(new[] { DayOfWeek.Friday }, settings.BackupDays);
+            Assert.Equal(new List<DayOfWeek> { DayOfWeek.Friday }, settings.BackupDays);
         }
 
         [Fact]

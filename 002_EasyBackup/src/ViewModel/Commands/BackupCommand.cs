@@ -230,7 +230,7 @@ namespace EasyBackup.ViewModel.Commands
             var excludes = new Dictionary<string, IEnumerable<string>>();
             foreach (var source in sources)
             {
-                var excluded = settings.ExcludedFolders.TryGetValue(source, out var unchecked) ? unchecked.ToList() : new List<string>();
+                var excluded = settings.ExcludedFolders.TryGetValue(source, out var uncheckedFolders) ? uncheckedFolders.ToList() : new List<string>();
                 excluded.AddRange(defaultFolders.Where(d => IsInFolder(d, source)));
                 if (excluded.Any())
                 {
@@ -269,7 +269,7 @@ namespace EasyBackup.ViewModel.Commands
 
         private static bool IsInFolder(string path, string folder)
         {
-            return path.StartsWith(PathHelper.EnsureTrailingBackslash(folder), StringComparison.OrdinalIgnoreCase);
+            return path.StartsWith(folder.EnsureTrailingBackslash(), StringComparison.OrdinalIgnoreCase);
         }
 
         private static bool IsTargetReady(string root)

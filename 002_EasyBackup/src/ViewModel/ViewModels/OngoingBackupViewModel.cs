@@ -432,6 +432,10 @@ namespace EasyBackup.ViewModel.ViewModels
                 backup.FirstBackupTime = time.TotalMilliseconds;
                 backup.Settings.FirstBackup = false;
                 _mainViewModel.BackupJobs.Save();
+                if (backup.Settings.Type == BackupType.Default)
+                {
+                    ViewHelper.ExecuteOnGuiThread(() => AbMessageBox.ShowDialog(new FirstBackupPopupViewModel()));
+                }
             }
 
             Cleanup();

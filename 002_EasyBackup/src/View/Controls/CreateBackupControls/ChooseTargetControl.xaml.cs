@@ -26,7 +26,11 @@ namespace EasyBackup.View.Controls.CreateBackupControls
             // The chosen path is only written into the text box; this handler does not change the
             // view model.
             string selectedpath = fileDialog();
-            TargetTextBox.Text = selectedpath;
+            // A cancelled dialog returns "" and keeps the target.
+            if (selectedpath != "")
+            {
+                TargetTextBox.Text = selectedpath;
+            }
         }
 
 

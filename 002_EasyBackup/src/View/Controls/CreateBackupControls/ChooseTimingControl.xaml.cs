@@ -22,9 +22,9 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         /// <param name="e"></param>
         private void HourBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            // Only the newly typed text is checked, not the box's resulting content, so each
-            // single digit 0 to 9 passes.
-            string txt = e.TextComposition.Text;
+            var tb = sender as TextBox;
+            // Checks the box text with the new input appended, as the minute box does.
+            string txt = tb.Text + e.Text;
             int num = 0;
             if (int.TryParse(txt, out num) && (num > -1) && (num < 24))
             {

@@ -7,11 +7,11 @@ namespace AbGui.Controls.Dialogs.AbMessageBox
     public static class AbMessageBox
     {
         /// <summary>
-        /// Shows the popup modally until it raises ButtonClicked; returns that result, or None when the window is closed otherwise.
+        /// Shows the popup modally until it raises ButtonClicked; returns that result, or Cancel when the window is closed otherwise.
         /// </summary>
         public static MessageBoxResult ShowDialog(IAbMessageBoxResultCommand popup)
         {
-            var result = MessageBoxResult.None;
+            var result = MessageBoxResult.Cancel;
             var window = new Window
             {
                 Content = popup,
@@ -21,7 +21,7 @@ namespace AbGui.Controls.Dialogs.AbMessageBox
                 WindowStartupLocation = WindowStartupLocation.CenterScreen,
             };
             var mainWindow = Application.Current?.MainWindow;
-            if (mainWindow != null && mainWindow != window && mainWindow.IsVisible)
+            if (mainWindow != null && mainWindow != window && mainWindow.IsVisible && mainWindow.WindowState != WindowState.Minimized)
             {
                 window.Owner = mainWindow;
                 window.WindowStartupLocation = WindowStartupLocation.CenterOwner;

@@ -21,7 +21,7 @@ namespace AbLanguage
         {
             foreach (var line in File.ReadAllLines(filePath, Encoding.UTF8))
             {
-                var trimmed = line.Trim();
+                var trimmed = line.TrimStart();
                 var index = trimmed.IndexOf('=');
                 if (trimmed.Length == 0 || trimmed.StartsWith("#") || index < 0)
                 {

@@ -12,20 +12,16 @@ namespace Alphaleonis.Win32.Vss
 
     public enum VssBackupType
     {
-        Undefined = 0,
         Full = 1
     }
 
     public class VssBadStateException : Exception
     {
-        public VssBadStateException(string message) : base(message)
-        {
-        }
     }
 
     public class VssSnapshotProperties
     {
-        public string SnapshotDeviceObject { get; set; }
+        public string SnapshotDeviceObject { get; }
     }
 
     public interface IVssBackupComponents : IDisposable
@@ -49,14 +45,9 @@ namespace Alphaleonis.Win32.Vss
         IVssBackupComponents CreateVssBackupComponents();
     }
 
-    public interface IVssFactoryProvider
+    public sealed class VssFactoryProvider
     {
-        IVssFactory GetVssFactory();
-    }
-
-    public sealed class VssFactoryProvider : IVssFactoryProvider
-    {
-        public static IVssFactoryProvider Default { get; } = new VssFactoryProvider();
+        public static VssFactoryProvider Default { get; } = new VssFactoryProvider();
 
         public IVssFactory GetVssFactory() => new UnavailableVssFactory();
 

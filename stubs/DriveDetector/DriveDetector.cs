@@ -36,16 +36,17 @@ namespace Dolinay
 
         private void Poll()
         {
-            var drives = GetRemovableDrives();
-            foreach (var drive in drives.Except(_drives))
+            // The handlers may open modal dialogs, during which the timer ticks again.
+            var old = _drives;
+            var drives = _drives = GetRemovableDrives();
+            foreach (var drive in drives.Except(old))
             {
                 DeviceArrived?.Invoke(this, new DriveDetectorEventArgs { Drive = drive });
             }
-            foreach (var drive in _drives.Except(drives))
+            foreach (var drive in old.Except(drives))
             {
                 DeviceRemoved?.Invoke(this, new DriveDetectorEventArgs { Drive = drive });
             }
-            _drives = drives;
         }
 
         private static HashSet<string> GetRemovableDrives()
@@ -55,7 +56,8 @@ namespace Dolinay
             {
                 try
                 {
-                    if (drive.DriveType == DriveType.Removable && drive.IsReady)
+                    // USB hard disks count as fixed drives.
+                    if ((drive.DriveType == DriveType.Removable || drive.DriveType == DriveType.Fixed) && drive.IsReady)
                     {
                         drives.Add(drive.Name);
                     }

@@ -13,10 +13,7 @@ namespace ZetaLongPaths.Native
     [Flags]
     public enum FileShare : uint
     {
-        None = 0,
-        Read = 1,
-        Write = 2,
-        Delete = 4
+        None = 0
     }
 
     public enum CreationDisposition : uint

@@ -53,7 +53,8 @@ namespace ZetaLongPaths
             var mode = creationDisposition == CreationDisposition.CreateAlways ? FileMode.Create : FileMode.Open;
             var access = (fileAccess & Native.FileAccess.GENERIC_ALL) != 0 ? System.IO.FileAccess.ReadWrite : System.IO.FileAccess.Read;
             var stream = new FileStream(path, mode, access, (System.IO.FileShare)fileShare);
-            // The caller's FileStream takes over the handle; this stream is left unclosed on purpose.
+            // The caller's FileStream takes over the handle; this stream must not close it when collected.
+            System.GC.SuppressFinalize(stream);
             return stream.SafeFileHandle;
         }
     }

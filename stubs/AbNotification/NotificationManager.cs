@@ -1,5 +1,6 @@
 // Stand-in for the maker's AbNotification library: shows one notification at a time in a small window at the bottom right.
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
@@ -13,20 +14,25 @@ namespace AbNotification
     /// </summary>
     public class NotificationManager
     {
-        // The NotificationPopup shown now, or null.
+        // The NotificationPopup shown now, or null, and those waiting for it to close.
         private object _current;
+        private readonly Queue<object> _waiting = new Queue<object>();
 
         public event EventHandler<NotificationClosedEventArgs> NotificationClosed;
 
         /// <summary>
         /// Shows the notification after delay ms for displayTime ms, then fades it out over fadeTime ms.
-        /// A notification still shown is closed first.
+        /// While another one is shown, it waits until that one has closed.
         /// </summary>
         public void AddNotification(ICustomNotification notification, int displayTime, int delay, int fadeTime)
         {
-            ClearCurrentNotification();
             var popup = new NotificationPopup(notification, displayTime, delay, fadeTime);
             popup.Closed += OnPopupClosed;
+            if (_current != null)
+            {
+                _waiting.Enqueue(popup);
+                return;
+            }
             _current = popup;
             popup.Start();
         }
@@ -41,6 +47,16 @@ namespace AbNotification
             if (_current == sender)
             {
                 _current = null;
+                // A waiting notification that was closed meanwhile is passed over.
+                while (_current == null && _waiting.Count > 0)
+                {
+                    var next = (NotificationPopup)_waiting.Dequeue();
+                    if (!next.IsClosed)
+                    {
+                        _current = next;
+                        next.Start();
+                    }
+                }
             }
             NotificationClosed?.Invoke(this, new NotificationClosedEventArgs());
         }
@@ -80,6 +96,8 @@ namespace AbNotification
             }
 
             public event EventHandler Closed;
+
+            public bool IsClosed => _closed;
 
             public void Start()
             {

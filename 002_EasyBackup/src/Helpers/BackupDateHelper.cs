@@ -48,7 +48,7 @@ namespace EasyBackup.Helpers
         {
             var startDayOfWeek = startDate.DayOfWeek;
             var laterDays = days.Where(x => x >= startDayOfWeek);
-            var day = laterDays.Any() ? laterDays.Min() : days.Min();
+            var day = laterDays.Any() ? laterDays.Min() : days.DefaultIfEmpty().Min();
             while (startDate.DayOfWeek != day)
             {
                 startDate = startDate.AddDays(1);

@@ -28,7 +28,12 @@ namespace EasyBackup.Helpers
                     }
                 }
 
-                if (folder.IsChecked && folder.SubFolders != null && folder.SubFolders.Any())
+                // Subfolders nobody has shown yet keep the unchecked folders saved for them.
+                if (folder.IsChecked && !folder.SubFoldersLoaded)
+                {
+                    unSelectedFolders.AddRange(folder.UncheckedFolders.Where(f => f.StartsWith(folder.FullPath + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase)));
+                }
+                else if (folder.IsChecked && folder.SubFolders != null && folder.SubFolders.Any())
                 {
                     GetUncheckedFoldersRecursive(folder.SubFolders, cloudFolders, ref unSelectedFolders);
                 }

@@ -28,7 +28,11 @@ namespace EasyBackup.View.Controls
         private readonly Dictionary<DateTime, string> _dateToPathMap = new Dictionary<DateTime, string>();
 
         private bool _alreadyModified;
-        public ObservableCollection<DateTime> BackupDates { get; } = new ObservableCollection<DateTime>();
+        public ObservableCollection<DateTime> BackupDates
+        {
+            get => (ObservableCollection<DateTime>)GetValue(BackupDatesProperty);
+            set => SetValue(BackupDatesProperty, value);
+        }
 
         #endregion
 
@@ -62,7 +66,7 @@ namespace EasyBackup.View.Controls
 
             if (_highlightDates.Any())
             {
-                var latestDate = _highlightDates.OrderByDescending(d => d.Date).FirstOrDefault();
+                var latestDate = _highlightDates.OrderByDescending(d => d).FirstOrDefault();
 
                 MiddleHighlightCalendar.DisplayDate = latestDate;
                 BackupDates = new ObservableCollection<DateTime>(_highlightDates.Select(c => c.Date));

@@ -143,6 +143,11 @@ namespace EasyBackup.ViewModel.Commands
             WillBeExecuted?.Invoke(this, EventArgs.Empty);
             mainViewModel.OngoingIsManual = isManual;
             mainViewModel.OngoingBackupViewModel.SetCurrentBackup(target, isManual, this);
+            if (!mainViewModel.OngoingBackup)
+            {
+                log.Warn("Backup aborted before copying.");
+                return;
+            }
 
             var finished = false;
             EventHandler onFinished = (s, e) => finished = true;

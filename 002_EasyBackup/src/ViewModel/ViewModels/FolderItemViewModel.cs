@@ -41,6 +41,10 @@ namespace EasyBackup.ViewModel.ViewModels
             set => SetProperty(ref _isCloudFolder, value);
         }
 
+        internal bool SubFoldersLoaded => _subFolders != null;
+
+        internal IEnumerable<string> UncheckedFolders => _uncheckedFolders;
+
         public ObservableCollection<FolderItemViewModel> SubFolders
         {
             get

@@ -93,6 +93,7 @@ namespace EasyBackup.ViewModel.ViewModels
             {
                 job.Settings.RsyncApi = RsyncAPI;
             }
+            BackupJobs.AutomaticBackupCommand.Settings.RsyncApi = RsyncAPI;
 
             if (App.Settings.LastOpenView != EBViewKind.Startup)
             {

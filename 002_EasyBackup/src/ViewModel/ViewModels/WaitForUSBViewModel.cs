@@ -43,9 +43,11 @@ namespace EasyBackup.ViewModel.ViewModels
 
         public void ChangeView(object sender, EventArgs e)
         {
+            var backup = (BackupCommand)sender;
+            backup.WillBeExecuted -= ChangeView;
             ViewHelper.ExecuteOnGuiThread(() =>
             {
-                _mainViewModel.SetCurrentView(EBViewKind.OngoingBackup, _currentBackup.Settings.GetEffectiveBackupFolders());
+                _mainViewModel.SetCurrentView(EBViewKind.OngoingBackup, backup.Settings.GetEffectiveBackupFolders());
             });
         }
 
@@ -88,6 +90,7 @@ namespace EasyBackup.ViewModel.ViewModels
                 if (identifiedBackup != null)
                 {
                     _currentBackup = identifiedBackup;
+                    _currentBackup.Settings.Drive = backupRoot;
                 }
 
                 if (_isBackup)
@@ -95,6 +98,7 @@ namespace EasyBackup.ViewModel.ViewModels
                     if (_currentBackup != null)
                     {
                         _currentBackup.Settings.Drive = backupRoot;
+                        _currentBackup.WillBeExecuted -= ChangeView;
                         _currentBackup.WillBeExecuted += ChangeView;
                         _currentBackup.Execute(null);
                     }

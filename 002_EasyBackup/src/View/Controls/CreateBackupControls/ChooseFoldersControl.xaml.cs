@@ -129,6 +129,8 @@ namespace EasyBackup.View.Controls.CreateBackupControls
                 //cancel a running calculation before starting a new one
                 if (!_worker.IsBusy)
                 {
+                    // The signal of an earlier finished run must not end the next wait.
+                    _resetEvent.Reset();
                     _worker.RunWorkerAsync(temp);
                 }
                 else

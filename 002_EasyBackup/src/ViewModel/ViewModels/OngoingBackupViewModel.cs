@@ -216,6 +216,7 @@ namespace EasyBackup.ViewModel.ViewModels
         public void SetCurrentBackup(string path, bool isManual, BackupCommand currentBackup)
         {
             _currentBackup = currentBackup;
+            _currentBackup.BackupFinished -= Finish;
             _currentBackup.BackupFinished += Finish;
             _currentBackupPath = path;
             _startTime = DateTime.Now;

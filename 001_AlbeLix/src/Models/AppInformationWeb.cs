@@ -21,8 +21,13 @@ namespace AlbeLix.Models
         [JsonPropertyName("product")] public int Product { get; set; }
 
         [JsonPropertyName("extra")] public Dictionary<string, string> Extras { get; set; } = new Dictionary<string, string>();
-    }
 
+
+
+
+    }
+    
+    
     public enum KnownOperationSystems
     {
         Windows10,

@@ -52,17 +52,24 @@ namespace EasyBackup.Model
         public Dictionary<string, List<string>> ExcludedFolders { get; set; } = new Dictionary<string, List<string>>();
 
         /// <summary>
-        /// The enabled default folders followed by the custom folders
+        /// The default folders that are enabled
         /// </summary>
-        public IEnumerable<string> GetEffectiveBackupFolders()
+        public IEnumerable<DefaultFolder> GetDefaultFolders()
         {
             var defaultFolders = new List<DefaultFolder>();
             if (UseDocuments) defaultFolders.Add(DefaultFolder.Documents);
             if (UseImages) defaultFolders.Add(DefaultFolder.Images);
             if (UseMusic) defaultFolders.Add(DefaultFolder.Music);
             if (UseVideos) defaultFolders.Add(DefaultFolder.Videos);
+            return defaultFolders;
+        }
 
-            var folders = PathHelper.GetDefaultBackupFolders(defaultFolders, null).Select(f => f.Path).Where(p => !string.IsNullOrEmpty(p)).ToList();
+        /// <summary>
+        /// The enabled default folders followed by the custom folders
+        /// </summary>
+        public IEnumerable<string> GetEffectiveBackupFolders()
+        {
+            var folders = PathHelper.GetDefaultBackupFolders(GetDefaultFolders(), null).Select(f => f.Path).Where(p => !string.IsNullOrEmpty(p)).ToList();
             folders.AddRange(BackupFolders.Where(f => !folders.Contains(f)));
             return folders;
         }

@@ -38,9 +38,9 @@ namespace AbDefault.ViewModel.ViewModels.Settings
         public ICommand CollectSystemInformationCommand { get; }
 
         /// <summary>
-        /// Writes the log files and a short system description to a zip on the desktop; returns its path.
+        /// Writes the log files and a short system description to a zip on the desktop.
         /// </summary>
-        private string CollectSystemInformation()
+        private void CollectSystemInformation()
         {
             var appDataPath = ApplicationPathHelper.GetApplicationLocalAppDataPath(_appInformation);
             var files = Directory.GetFiles(appDataPath, "*.log")
@@ -86,7 +86,6 @@ namespace AbDefault.ViewModel.ViewModels.Settings
             }
 
             _log?.Info("System information written to " + zipPath);
-            return zipPath;
         }
     }
 }

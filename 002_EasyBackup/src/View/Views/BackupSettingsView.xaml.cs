@@ -92,13 +92,7 @@ namespace EasyBackup.View.Views
 
         private void RecalculateSize()
         {
-            List<DefaultFolder> defaultFolders = new List<DefaultFolder>();
-            if (_job.Settings.UseDocuments) defaultFolders.Add(DefaultFolder.Documents);
-            if (_job.Settings.UseImages) defaultFolders.Add(DefaultFolder.Images);
-            if (_job.Settings.UseMusic) defaultFolders.Add(DefaultFolder.Music);
-            if (_job.Settings.UseVideos) defaultFolders.Add(DefaultFolder.Videos);
-
-            _sizeHelper.RecalculateSize(PathHelper.GetDefaultBackupFolders(defaultFolders, null), PathHelper.GetCustomBackupFolders(FolderTrees));
+            _sizeHelper.RecalculateSize(PathHelper.GetDefaultBackupFolders(_job.Settings.GetDefaultFolders(), null), PathHelper.GetCustomBackupFolders(FolderTrees));
         }
 
         private void View_Unloaded(object sender, RoutedEventArgs e)

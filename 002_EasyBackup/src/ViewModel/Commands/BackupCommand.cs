@@ -93,7 +93,7 @@ namespace EasyBackup.ViewModel.Commands
             }
 
             var parent = Path.GetDirectoryName(root.TrimEnd('\\'));
-            if ((FolderTreeHelper.CheckPathIsPartOfExistingBackup(parent) || sources.Any(s => IsInFolder(root, s)))
+            if ((FolderTreeHelper.CheckPathIsPartOfExistingBackup(parent) || FolderTreeHelper.IsFilePathInDirectories(root, sources))
                 && ShowPopup(() => new BackupTargetPathCheckFailedPopup()) != MessageBoxResult.OK)
             {
                 return;
@@ -236,7 +236,7 @@ namespace EasyBackup.ViewModel.Commands
             foreach (var source in sources)
             {
                 var excluded = settings.ExcludedFolders.TryGetValue(source, out var uncheckedFolders) ? uncheckedFolders.ToList() : new List<string>();
-                excluded.AddRange(defaultFolders.Where(d => IsInFolder(d, source)));
+                excluded.AddRange(defaultFolders.Where(d => FolderTreeHelper.IsFilePathInDirectories(d, new[] { source })));
                 if (excluded.Any())
                 {
                     excludes[source] = excluded;
@@ -270,11 +270,6 @@ namespace EasyBackup.ViewModel.Commands
             jobs.NextBackups[settings.BackupID] = BackupDateHelper.FindNextBackupDate(settings);
             jobs.Save();
             return true;
-        }
-
-        private static bool IsInFolder(string path, string folder)
-        {
-            return path.StartsWith(folder.EnsureTrailingBackslash(), StringComparison.OrdinalIgnoreCase);
         }
 
         private static bool IsTargetReady(string root)

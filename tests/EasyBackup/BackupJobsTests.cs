@@ -87,17 +87,22 @@ namespace EasyBackup.Tests.EasyBackup
         }
 
         [Fact]
-        public void FinishedRunSavesTheNextDateOfAScheduledJobOnly()
+        public void RunSavesTheNextDateOfAScheduledJobWhoseDateHasPassedOnly()
         {
             var path = Path.Combine(Dir, "Jobs.json");
             var jobs = BackupJobs.Load(path);
             var daily = new BackupCommandSettings { BackupID = "daily", BackupPeriod = Period.Daily, BackupHour = 8 };
+            var ahead = new BackupCommandSettings { BackupID = "ahead", BackupPeriod = Period.Daily, BackupHour = 8 };
+            jobs.NextBackups["daily"] = DateTime.Now.AddHours(-1);
+            jobs.NextBackups["ahead"] = DateTime.Today.AddDays(3);
 
             Assert.True(BackupCommand.SaveNextBackup(jobs, daily));
+            Assert.False(BackupCommand.SaveNextBackup(jobs, ahead));
             Assert.False(BackupCommand.SaveNextBackup(jobs, new BackupCommandSettings { BackupID = "manual" }));
 
             var loaded = BackupJobs.Load(path);
             Assert.Equal(DateTime.Today.AddDays(1).AddHours(8), loaded.NextBackups["daily"]);
+            Assert.Equal(DateTime.Today.AddDays(3), loaded.NextBackups["ahead"]);
             Assert.False(loaded.NextBackups.ContainsKey("manual"));
         }
     }

@@ -47,22 +47,25 @@ namespace EasyBackup.Tests.EasyBackup
         }
 
         [Fact]
-        public void UncheckedSubfoldersAreExcludedPerSource()
+        public void UncheckedSubfoldersAndATargetInsideASourceAreExcludedPerSource()
         {
-            var photos = Path.Combine(Dir, "Photos");
-            var music = Path.Combine(Dir, "Music");
+            // Windows paths: the run compares folders with backslash separators.
+            var photos = @"C:\Users\me\Photos";
+            var music = @"C:\Users\me\Music";
             var settings = new BackupCommandSettings
             {
                 UseDocuments = false, UseImages = false, UseMusic = false, UseVideos = false,
                 BackupFolders = { photos, music },
-                ExcludedFolders = { [photos] = new List<string> { Path.Combine(photos, "Raw") } },
+                ExcludedFolders = { [photos] = new List<string> { photos + @"\Raw" } },
+                Drive = music + @"\Backup",
             };
 
             Assert.Equal(new[] { photos, music }, settings.GetEffectiveBackupFolders());
             var excludes = BackupCommand.GetExcludeFolders(settings, new[] { photos, music });
 
-            Assert.Equal(new[] { photos }, excludes.Keys);
-            Assert.Equal(new[] { Path.Combine(photos, "Raw") }, excludes[photos].ToList());
+            Assert.Equal(new[] { photos, music }, excludes.Keys);
+            Assert.Equal(new[] { photos + @"\Raw" }, excludes[photos].ToList());
+            Assert.Equal(new[] { settings.Drive }, excludes[music].ToList());
         }
     }
 }

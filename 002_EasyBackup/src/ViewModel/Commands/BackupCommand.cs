@@ -68,6 +68,10 @@ namespace EasyBackup.ViewModel.Commands
                 }
                 finally
                 {
+                    if (SaveNextBackup(mainViewModel.BackupJobs, Settings))
+                    {
+                        mainViewModel.ConfigureTimer(Settings.BackupID);
+                    }
                     mainViewModel.ApiFinished(this, EventArgs.Empty);
                 }
             });
@@ -182,18 +186,15 @@ namespace EasyBackup.ViewModel.Commands
             App.Settings.FirstBackup = false;
             App.Settings.NextReminder = DateTime.Now.AddDays(7);
             App.Settings.Save();
+            mainViewModel.UpdateReminderTimer();
 
-            if (SaveNextBackup(mainViewModel.BackupJobs, Settings))
-            {
-                mainViewModel.ConfigureTimer(Settings.BackupID);
-            }
+            // The progress view stops watching the target on BackupFinished, so the drive can be ejected after it.
+            BackupFinished?.Invoke(this, EventArgs.Empty);
 
             if (Settings.EjectDriveAfterFinish)
             {
                 EjectDrive(root);
             }
-
-            BackupFinished?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -227,7 +228,7 @@ namespace EasyBackup.ViewModel.Commands
 
         /// <summary>
         /// The folders RsyncAPI leaves out, keyed by source: the unchecked subfolders and, in a
-        /// custom folder, the default folders that are backed up on their own.
+        /// custom folder, the default folders that are backed up on their own and the target.
         /// </summary>
         internal static IDictionary<string, IEnumerable<string>> GetExcludeFolders(BackupCommandSettings settings, IEnumerable<string> sources)
         {
@@ -236,7 +237,7 @@ namespace EasyBackup.ViewModel.Commands
             foreach (var source in sources)
             {
                 var excluded = settings.ExcludedFolders.TryGetValue(source, out var uncheckedFolders) ? uncheckedFolders.ToList() : new List<string>();
-                excluded.AddRange(defaultFolders.Where(d => FolderTreeHelper.IsFilePathInDirectories(d, new[] { source })));
+                excluded.AddRange(defaultFolders.Append(settings.Drive).Where(d => FolderTreeHelper.IsFilePathInDirectories(d, new[] { source })));
                 if (excluded.Any())
                 {
                     excludes[source] = excluded;
@@ -259,11 +260,13 @@ namespace EasyBackup.ViewModel.Commands
         }
 
         /// <summary>
-        /// Saves the next date of a scheduled job; returns false for a manual one.
+        /// Saves the next date of a scheduled job whose date has passed; returns false for a manual
+        /// job or one whose date is still ahead.
         /// </summary>
         internal static bool SaveNextBackup(BackupJobs jobs, BackupCommandSettings settings)
         {
-            if (settings.BackupPeriod == Period.Manual)
+            if (settings.BackupPeriod == Period.Manual
+                || (jobs.NextBackups.TryGetValue(settings.BackupID, out var next) && next > DateTime.Now))
             {
                 return false;
             }

@@ -102,6 +102,7 @@ namespace EasyBackup.ViewModel.ViewModels
 
             UpdateBackupTimers();
             BackupReminderTimer = new Timer();
+            BackupReminderTimer.Elapsed += ShowReminderNotification;
             UpdateReminderTimer();
             CleanUpOldBackupLogFiles();
         }
@@ -262,7 +263,6 @@ namespace EasyBackup.ViewModel.ViewModels
             {
                 BackupReminderTimer.AutoReset = false;
                 BackupReminderTimer.Interval = intv;
-                BackupReminderTimer.Elapsed += ShowReminderNotification;
                 BackupReminderTimer.Start();
             }
             else if (!App.Settings.FirstBackup)
@@ -330,6 +330,7 @@ namespace EasyBackup.ViewModel.ViewModels
 
             App.Settings.NextReminder = DateTime.Now.AddDays(7);
             App.Settings.Save();
+            UpdateReminderTimer();
         }
 
         private void ExecuteManualBackup(object sender, ElapsedEventArgs e)

@@ -140,7 +140,7 @@ namespace AbRsyncAPI
             _unmountNecessary = true;
 
             //after mounting, we need to start copy using the folder mounted on the computer, not the direct network folder
-            CopyFiles(log, appInformation, folders, Path.Combine(_newMount, targetLocation), excludeFolders, linkLocation, timeout, false);
+            CopyFiles(log, appInformation, folders, _newMount, excludeFolders, linkLocation, timeout, false);
         }
 
         public void AbortSync()

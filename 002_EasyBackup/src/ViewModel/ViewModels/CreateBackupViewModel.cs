@@ -131,9 +131,9 @@ namespace EasyBackup.ViewModel.ViewModels
             BackupJobs jobs = mainViewModel.BackupJobs;
 
             Settings.BackupFolders = new ObservableCollection<string>(BackupFolders);
-            if (Settings.BackupPeriod == Period.Monthly)
+            if (Settings.BackupPeriod == Period.Monthly && (Settings.StartingOn.HasValue || _backup.Settings?.BackupPeriod != Period.Monthly))
             {
-                // The monthly run falls on the day of the start date.
+                // The monthly run falls on the day of the start date; an edit without one keeps the job's day.
                 Settings.MonthlyDay = (Settings.StartingOn ?? DateTime.Today).Day;
             }
             Settings.RsyncApi = mainViewModel.RsyncAPI;

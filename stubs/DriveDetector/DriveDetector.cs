@@ -22,17 +22,41 @@ namespace Dolinay
     {
         private readonly DispatcherTimer _timer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
         private HashSet<string> _drives;
+        private DriveDetectorEventHandler _deviceArrived;
+        private DriveDetectorEventHandler _deviceRemoved;
 
         public DriveDetector()
         {
-            _drives = GetRemovableDrives();
             _timer.Tick += (s, e) => Poll();
-            _timer.Start();
         }
 
-        public event DriveDetectorEventHandler DeviceArrived;
+        public event DriveDetectorEventHandler DeviceArrived
+        {
+            add { _deviceArrived += value; UpdatePolling(); }
+            remove { _deviceArrived -= value; UpdatePolling(); }
+        }
 
-        public event DriveDetectorEventHandler DeviceRemoved;
+        public event DriveDetectorEventHandler DeviceRemoved
+        {
+            add { _deviceRemoved += value; UpdatePolling(); }
+            remove { _deviceRemoved -= value; UpdatePolling(); }
+        }
+
+        /// <summary>
+        /// Polls only while a handler is attached; the drive list is taken afresh when polling starts.
+        /// </summary>
+        private void UpdatePolling()
+        {
+            if (_deviceArrived == null && _deviceRemoved == null)
+            {
+                _timer.Stop();
+            }
+            else if (!_timer.IsEnabled)
+            {
+                _drives = GetRemovableDrives();
+                _timer.Start();
+            }
+        }
 
         private void Poll()
         {
@@ -41,11 +65,11 @@ namespace Dolinay
             var drives = _drives = GetRemovableDrives();
             foreach (var drive in drives.Except(old))
             {
-                DeviceArrived?.Invoke(this, new DriveDetectorEventArgs { Drive = drive });
+                _deviceArrived?.Invoke(this, new DriveDetectorEventArgs { Drive = drive });
             }
             foreach (var drive in old.Except(drives))
             {
-                DeviceRemoved?.Invoke(this, new DriveDetectorEventArgs { Drive = drive });
+                _deviceRemoved?.Invoke(this, new DriveDetectorEventArgs { Drive = drive });
             }
         }
 

@@ -95,6 +95,8 @@ namespace EasyBackup.Tests.AlbeLix
             var back = ZippedJsonSerializationHelper.DeserializeFromFileInZip<Payload>("payload.json", zip, "secret");
             Assert.Equal("ä job", back.Name);
             Assert.Equal(7, back.Count);
+            using (var archive = new ICSharpCode.SharpZipLib.Zip.ZipFile(zip))
+                Assert.Equal(256, archive[0].AESKeySize);
             // The entry name must match exactly, case included.
             Assert.Null(ZippedJsonSerializationHelper.DeserializeFromFileInZip<Payload>("PAYLOAD.json", zip, "secret"));
         }

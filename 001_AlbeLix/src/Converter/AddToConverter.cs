@@ -14,10 +14,10 @@ namespace AlbeLix.Converter
         {
             double addto;
             {
-                // The parameter may be a string from XAML, parsed with the current thread culture,
+                // The parameter may be a string from XAML, written with a dot whatever the culture,
                 // or a boxed double.
                 if (parameter is string s)
-                    addto = double.Parse(s);
+                    addto = double.Parse(s, CultureInfo.InvariantCulture);
                 else
                     addto = (double)parameter;
             }

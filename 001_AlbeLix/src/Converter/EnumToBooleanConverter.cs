@@ -35,9 +35,8 @@ namespace AlbeLix.Converter
             if (parameterString == null)
                 return DependencyProperty.UnsetValue;
 
-            // Returns the parameter's member whatever the bool is, so an unchecked radio button
-            // also writes it back.
-            return Enum.Parse(targetType, parameterString);
+            // Only a checked radio button writes its member back; an unchecked one leaves the value.
+            return value is true ? Enum.Parse(targetType, parameterString) : Binding.DoNothing;
         }
     }
 }

@@ -57,11 +57,11 @@ namespace AlbeLix.Converter
             if (DebugHelper.IsDesignTime())
                 return null;
 
-            // Turns display text back by comparing it with each member's shown text; the parameter
-            // prefix is not used here.
+            // Turns display text back by comparing it with each member's shown text, looked up
+            // with the parameter prefix as in Convert.
             foreach (var en in Enum.GetValues(targetType))
             {
-                if (GetEnumValue(en).Equals(value)) return en;
+                if ((parameter is string param ? TryGetResourceOrEnumValue(en, param) : GetEnumValue(en)).Equals(value)) return en;
             }
 
             // Without a match the text must be a member name or number, otherwise Parse throws.

@@ -97,11 +97,15 @@ namespace AlbeLix.Converter
         {
             Option option;
 
-            // Here the parameter is read as the enum name, e.g. "ToBoolHidden"; if it does not
-            // parse, the Option property is used.
-            if (!Enum.TryParse(parameter as string, out option))
+            // The parameter is a boxed Option, as in Convert, or the enum name, e.g. "ToBoolHidden";
+            // if it is neither, the Option property is used.
+            if (parameter is Option parameterOption)
             {
-                option = Option ?? throw new ArgumentException(parameter.GetType() + @" is WRONG!",
+                option = parameterOption;
+            }
+            else if (!Enum.TryParse(parameter as string, out option))
+            {
+                option = Option ?? throw new ArgumentException(parameter?.GetType() + @" is WRONG!",
                     nameof(parameter));
             }
 

@@ -202,6 +202,7 @@ namespace AlbeLix.Helper
             if (key != null)
             {
                 string p = key.GetValue("InstallLocation", null)?.ToString();
+                key.Dispose();
                 // Directory.Exists returns false for null, so a missing InstallLocation value
                 // falls through to the next lookup.
                 if (Directory.Exists(p))
@@ -220,6 +221,7 @@ namespace AlbeLix.Helper
                 if (key != null)
                 {
                     string p = key.GetValue("InstallLocation", null)?.ToString();
+                    key.Dispose();
 
                     if (Directory.Exists(p))
                     {
@@ -237,8 +239,8 @@ namespace AlbeLix.Helper
         {
             try
             {
-                RegistryKey localMachineRegistryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView);
-                var uninstallKey = localMachineRegistryKey.OpenSubKey(REGISTRY_UNINSTALLER_ROOT_PATH, writeableKey);
+                using RegistryKey localMachineRegistryKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, registryView);
+                using var uninstallKey = localMachineRegistryKey.OpenSubKey(REGISTRY_UNINSTALLER_ROOT_PATH, writeableKey);
                 return uninstallKey?.OpenSubKey(appSetupAppId, writeableKey);
             }
             catch (Exception ex)

@@ -20,7 +20,7 @@ namespace AlbeLix.Helper
             
             try
             {
-                var ndpKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
+                using var ndpKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\NET Framework Setup\NDP");
                 // A missing NDP key makes this throw, which the outer catch turns into an empty
                 // list.
                 var versionNames = ndpKey.GetSubKeyNames();
@@ -50,21 +50,21 @@ namespace AlbeLix.Helper
                         
                         var convertedToDouble = Convert.ToDouble(finalName, CultureInfo.InvariantCulture);
                         // From 4 on, versions are read from the subkeys (such as Client) with
-                        // their Install value.
+                        // their Version value.
                         if (convertedToDouble >= 4)
                         {
                             // Client profile works a tiny bit different;
-                            var unitKey = ndpKey.OpenSubKey(versionName);
+                            using var unitKey = ndpKey.OpenSubKey(versionName);
                             var unitKeyNames = unitKey.GetSubKeyNames();
 
                             foreach (var unitKeyName in unitKeyNames)
                             {
                                 try
                                 {
-                                    var subKey = unitKey.OpenSubKey(unitKeyName);
-                                    // A missing Install value gives the int default, whose cast
+                                    using var subKey = unitKey.OpenSubKey(unitKeyName);
+                                    // A missing Version value gives the int default, whose cast
                                     // throws and skips that subkey.
-                                    var value = (string)subKey.GetValue("Install", 0);
+                                    var value = (string)subKey.GetValue("Version", 0);
                                     // Keeps the first three characters, e.g. "4.8.04084" gives
                                     // "4.8"; shorter values throw and are skipped.
                                     var normalizedValue = value.Remove(3);

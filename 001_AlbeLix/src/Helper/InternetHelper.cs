@@ -43,9 +43,9 @@ namespace AlbeLix.Helper
                     using (var client = new WebClient())
                     {
                         string response = client.DownloadString(url);
-                        // The result is true only when the downloaded body equals this exact text;
-                        // any other body, including an empty one, counts as offline.
-                        if (response == "EXPECTED_RESPONSE")
+                        // The endpoint answers with an empty body; any other body, such as a
+                        // login page put in between, counts as offline.
+                        if (response.Length == 0)
                         {
                             return true;
                         }
@@ -156,6 +156,7 @@ namespace AlbeLix.Helper
             if (!String.IsNullOrEmpty(programName))
             {
                 //user program name
+                key.Dispose();
                 key = Registry.ClassesRoot.OpenSubKey(programName + @"\shell\open\command");
                 var browserPath = key?.GetValue("").ToString();
                 if (!String.IsNullOrEmpty(browserPath))
@@ -174,6 +175,7 @@ namespace AlbeLix.Helper
             // program.
             if (String.IsNullOrEmpty(keyPath))
             {
+                key?.Dispose();
                 key = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command", false);
                 var browserPath = key?.GetValue("").ToString();
                 if (!String.IsNullOrEmpty(browserPath))
@@ -185,6 +187,7 @@ namespace AlbeLix.Helper
                 }
             }
 
+            key?.Dispose();
             return keyPath;
         }
 

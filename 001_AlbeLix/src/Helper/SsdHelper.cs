@@ -93,9 +93,7 @@ namespace AlbeLix.Helper
 			var wql = GetManagementBaseObject(scope, msftSearchString);
 			if (wql != null)
 			{
-				// The status code is mapped through the memory-type table, so a code that happens
-				// to match a key there comes back as that table's text.
-				dict.Add("OperationalStatus", GetStringOrDefault(_memTypes, GetStringValue(wql, "OperationalStatus")));
+				dict.Add("OperationalStatus", GetStringValue(wql, "OperationalStatus"));
 				dict.Add("PartitionNumber", GetStringValue(wql, "PartitionNumber"));
 				dict.Add("DiskNumber", GetStringValue(wql, "DiskNumber"));
 				dict.Add("DiskId", GetStringValue(wql, "DiskId"));
@@ -105,11 +103,10 @@ namespace AlbeLix.Helper
 
 		private static void HandleDiskQuery(ManagementScope scope, char driveLetter, ref Dictionary<string, string> dict)
 		{
-			// The drive letter is placed where the physical drive number goes in the device id,
-			// and this query runs in the storage namespace rather than the one where win32 classes
-			// usually live.
-			var msftPhysicalDiskSearchString = string.Format("SELECT * FROM win32_diskdrive WHERE deviceid = '\\\\\\\\.\\\\PHYSICALDRIVE{0}'", driveLetter);
-			var wql2 = GetManagementBaseObject(scope, msftPhysicalDiskSearchString);
+			// The partition's disk number is the physical drive number in the device id; win32
+			// classes live in the cimv2 namespace, not in the storage one.
+			var msftPhysicalDiskSearchString = string.Format("SELECT * FROM win32_diskdrive WHERE deviceid = '\\\\\\\\.\\\\PHYSICALDRIVE{0}'", dict["DiskNumber"]);
+			var wql2 = GetManagementBaseObject(new ManagementScope(@"\root\cimv2"), msftPhysicalDiskSearchString);
 			if (wql2 == null)
 			{
 				return;
@@ -137,7 +134,7 @@ namespace AlbeLix.Helper
 			}
 
 			//query MSFT_PhysicalDisk-Class to retrieve SSD or HDD information
-			string searchString = "SELECT * FROM MSFT_PhysicalDisk WHERE deviceid = '" + escapedId + "'";
+			string searchString = "SELECT * FROM MSFT_PhysicalDisk WHERE SerialNumber = '" + escapedId + "'";
 			var diskInfo = GetManagementBaseObject(scope, searchString);
 			if (diskInfo != null)
 			{
@@ -206,8 +203,9 @@ namespace AlbeLix.Helper
 		private static ManagementBaseObject GetManagementBaseObject(ManagementScope scope, string filter)
 		{
 			ObjectQuery query = new ObjectQuery(filter);
-			ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
-			var attributes = searcher.Get().Cast<ManagementBaseObject>().FirstOrDefault();
+			using ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
+			using var results = searcher.Get();
+			var attributes = results.Cast<ManagementBaseObject>().FirstOrDefault();
 			return attributes;
 		}
 

@@ -8,14 +8,15 @@ namespace AlbeLix.Helper {
 		public static string GetLoggedInUserName(bool withoutDomain = false)
 		{
 			string username = null;
-			var mc = new ManagementClass("Win32_ComputerSystem");
-			var moc = mc.GetInstances();
+			using var mc = new ManagementClass("Win32_ComputerSystem");
+			using var moc = mc.GetInstances();
 			// Only the first Win32_ComputerSystem instance is read.
 			foreach (ManagementObject mo in moc)
 			{
 				// UserName can be null, for example when no user is logged in interactively, so
 				// the result can be null.
 				username = (string)mo["UserName"];
+				mo.Dispose();
 				break;
 			}
 			if (withoutDomain && username != null)
@@ -28,7 +29,7 @@ namespace AlbeLix.Helper {
 
 		public static string GetUserName(bool withoutDomain = false)
 		{
-			var windowsIdentity = WindowsIdentity.GetCurrent();
+			using var windowsIdentity = WindowsIdentity.GetCurrent();
 			// Falls back to Environment.UserName when the identity name is empty.
 			string username = !string.IsNullOrEmpty(windowsIdentity.Name) ? windowsIdentity.Name : Environment.UserName;
 			if (withoutDomain)

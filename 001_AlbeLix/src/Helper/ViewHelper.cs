@@ -171,8 +171,8 @@ namespace AlbeLix.Helper
                 }
                 else if (!string.IsNullOrEmpty(childName))
                 {
-                    // An element of type T that is not a FrameworkElement cannot match a name and
-                    // is skipped, and its own children are not searched.
+                    // An element of type T that is not a FrameworkElement cannot match a name; its
+                    // own children are searched like those of a differently named one.
                     var frameworkElement = child as FrameworkElement;
                     // If the child's name is set for search
                     if (frameworkElement != null && frameworkElement.Name == childName)
@@ -181,6 +181,9 @@ namespace AlbeLix.Helper
                         foundChild = (T)child;
                         break;
                     }
+
+                    foundChild = FindChild<T>(child, childName);
+                    if (foundChild != null) break;
                 }
                 else
                 {

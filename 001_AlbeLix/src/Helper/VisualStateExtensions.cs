@@ -87,7 +87,7 @@ namespace AlbeLix.Helper
 					DataTemplate visualStates = (DataTemplate)e.NewValue;
 					// Each change loads a fresh copy of the template, so the groups added below
 					// come from that new instance.
-					FrameworkElement frameworkElement = (FrameworkElement)visualStates?.LoadContent();
+					FrameworkElement frameworkElement = visualStates?.LoadContent() as FrameworkElement;
 
 					if (frameworkElement == null)
 					{

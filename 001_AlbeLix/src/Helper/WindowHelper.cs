@@ -47,7 +47,7 @@ namespace AlbeLix.Helper {
 			window.Width = content.MaxWidth > 0 && content.MaxWidth < content.DesiredSize.Width + 2 ? content.MaxWidth : content.DesiredSize.Width + 2;
 
 			// Measures again at the width now in use so the height reflects text wrapping.
-			content.Measure(new Size(content.ActualWidth, double.PositiveInfinity));
+			content.Measure(new Size(window.Width, double.PositiveInfinity));
 
 			if (windowHasTitlebar)
 				window.Height = content.DesiredSize.Height + WindowChrome.GetWindowChrome(window).CaptionHeight;

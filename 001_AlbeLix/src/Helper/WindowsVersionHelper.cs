@@ -127,7 +127,7 @@ namespace AlbeLix.Helper
         }
 
         /// <summary>
-        /// Field names do not match their contents: dwMajorVersion holds ProductType and
+        /// Field names do not match their contents: dwMajorVersion holds OSType and
         /// dwMinorVersion holds the full version string.
         /// </summary>
         private struct WindowsVersionInfo
@@ -147,28 +147,28 @@ namespace AlbeLix.Helper
             var info = new WindowsVersionInfo();
             uint productTypeCode = 0;
 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
+            using ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem");
+            using var results = searcher.Get();
 
             // Every returned row overwrites the fields, so with several rows the last one wins;
             // with none, every string stays null and productTypeCode stays 0, giving "UNKNOWN".
-            foreach (ManagementObject ros in searcher.Get())
+            foreach (ManagementObject ros in results)
             {
-                info.ProductName = ros["ProductName"]?.ToString();
+                info.ProductName = ros["Caption"]?.ToString();
                 // Holds the full "major.minor.build" string, e.g. "10.0.19045", which
                 // ConvertVersionStringToWindowsVersion and ConvertUpdateToString split on '.' and
                 // index up to [2].
                 info.dwMinorVersion = ros["Version"].ToString();
-                info.ReleaseId = ros["ReleaseID"] != null ? ros["ReleaseID"].ToString() : null;
-                // This parses the WMI ProductType value (workstation, domain controller or
-                // server), not an OS major version; the switch in
-                // ConvertVersionStringToWindowsVersion branches on this number, so only the values
-                // 17 and 18 it tests lead to a known version.
-                info.dwMajorVersion = ushort.Parse(ros["ProductType"].ToString());
+                // The service pack text, e.g. "Service Pack 2"; null when none is installed.
+                info.ReleaseId = ros["CSDVersion"] != null ? ros["CSDVersion"].ToString() : null;
+                // The WMI OSType value (17 for Windows 9x, 18 for Windows NT), on which the switch
+                // in ConvertVersionStringToWindowsVersion branches.
+                info.dwMajorVersion = ushort.Parse(ros["OSType"].ToString());
                 info.otherInfo = ros["Version"].ToString();
                 info.BuildNumber = ros["BuildNumber"].ToString();
                 // Unboxes directly to uint, so this throws if WMI returns the property as another
                 // numeric type or null.
-                productTypeCode = (uint)ros["ProductType"];
+                productTypeCode = (uint)ros["OperatingSystemSKU"];
                 info.OsType = ros["OSType"].ToString();
             }
             
@@ -302,8 +302,8 @@ namespace AlbeLix.Helper
             }
         }
         /// <summary>
-        /// Maps the WMI ProductType code; several codes share the same text, and any code not
-        /// listed yields "UNKNOWN".
+        /// Maps the WMI OperatingSystemSKU code; several codes share the same text, and any code
+        /// not listed yields "UNKNOWN".
         /// </summary>
         private static string GetProductTypeFromCode(uint code) {
             switch (code) {

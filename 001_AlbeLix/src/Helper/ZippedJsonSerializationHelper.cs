@@ -39,7 +39,9 @@ namespace AlbeLix.Helper
 							zipOutputStream.Password = password;
 						}
 
-						ZipEntry zipEntry = new ZipEntry(entryName) { DateTime = DateTime.Now };
+						// With a password the entry is AES-256 encrypted; ZipFile reads AES and the older
+						// zip encryption alike.
+						ZipEntry zipEntry = new ZipEntry(entryName) { DateTime = DateTime.Now, AESKeySize = string.IsNullOrWhiteSpace(password) ? 0 : 256 };
 						zipOutputStream.PutNextEntry(zipEntry);
 
 						// WriteTo copies the whole buffer no matter where the stream position is.

@@ -60,9 +60,9 @@ namespace AbRsyncAPI
 
             _log = log;
             _backupFolders = folders;
-            // Counts every folder, including ones later skipped. CallRsync raises ProcessFinished
-            // only when _counter reaches this value.
-            _maxCount = folders.Count();
+            // Counts the folders that exist, the ones rsync runs for. CallRsync raises
+            // ProcessFinished only when _counter reaches this value.
+            _maxCount = folders.Count(Directory.DirectoryExists);
             _syncIsRunning = true;
             _busyFiles = new List<string>();
 
@@ -388,8 +388,9 @@ namespace AbRsyncAPI
                                 busyWindowsPaths.Add(ToWindowsPath(busyFile));
                             }
                             // Busy paths are in cygdrive form and are converted back to Windows
-                            // form. They are copied under the target of the most recent folder.
-                            DoShadowCopy(busyWindowsPaths, ToWindowsPath(_targetLocation));
+                            // form. They are copied under the run's target, in their own drive's
+                            // folder.
+                            DoShadowCopy(busyWindowsPaths, Path.GetDirectoryPathNameFromFilePath(ToWindowsPath(_targetLocation)));
                         }
 
                         _processList.Clear();
@@ -421,7 +422,7 @@ namespace AbRsyncAPI
         /// </summary>
         private void RemoveOSTRegistryKey()
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\BackupRestore\FilesNotToSnapshot", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            using RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\BackupRestore\FilesNotToSnapshot", RegistryKeyPermissionCheck.ReadWriteSubTree);
             if (key != null)
             {
                 _ostKeyContent = key.GetValue("OutlookOST");
@@ -434,7 +435,7 @@ namespace AbRsyncAPI
 
         private void AddOSTRegistryKey()
         {
-            RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\BackupRestore\FilesNotToSnapshot", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            using RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Control\BackupRestore\FilesNotToSnapshot", RegistryKeyPermissionCheck.ReadWriteSubTree);
             if (key != null)
             {
                 // Restores the value only if RemoveOSTRegistryKey found and removed one.
@@ -449,7 +450,7 @@ namespace AbRsyncAPI
         /// Performs the VSS snapshot operation on one or more files.
         /// </summary>
         /// <param name="files">The files that need to be copied as a shadow copy.</param>
-        /// <param name="destination">The directory where copies of the snapshot files are placed.</param>
+        /// <param name="destination">The directory whose drive letter folders receive copies of the snapshot files.</param>
         private void DoShadowCopy(IEnumerable<string> files, string destination)
         {
             RsyncEventArgs args = new RsyncEventArgs("Processing Shadow Copies.");
@@ -479,6 +480,8 @@ namespace AbRsyncAPI
             {
                 string volumeName = deviceGroup.Key;
                 var groupFiles = deviceGroup.Value;
+                // The drive letter folder that rsync filled from this volume, e.g. "X:\target\C".
+                string volumeDestination = Path.Combine(destination, volumeName.Substring(0, 1));
 
                 try
                 {
@@ -503,11 +506,11 @@ namespace AbRsyncAPI
                             {
                                 folderStructure = file.Substring(2);
                             }
-                            File.Copy(snapshotPath, Path.Combine(destination, folderStructure));
+                            File.Copy(snapshotPath, Path.Combine(volumeDestination, folderStructure));
 
                             // Deletes a "~<name>.tmp" file next to the copied file if one exists,
-                            // e.g. destination + "\Users\Docs\~a.pst.tmp".
-                            string tempFile = destination + folderStructure.Substring(0, folderStructure.LastIndexOf("\\")) + "\\~" + Path.GetFileNameFromFilePath(file) + ".tmp";
+                            // e.g. volumeDestination + "\Users\Docs\~a.pst.tmp".
+                            string tempFile = volumeDestination + folderStructure.Substring(0, folderStructure.LastIndexOf("\\")) + "\\~" + Path.GetFileNameFromFilePath(file) + ".tmp";
                             if (File.Exists(tempFile))
                             {
                                 File.Delete(tempFile);

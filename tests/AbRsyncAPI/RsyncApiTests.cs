@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using AbLog;
 using AbRsyncAPI;
@@ -33,6 +34,33 @@ namespace EasyBackup.Tests.AbRsyncAPI
             finally
             {
                 Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void CopyFiles_FinishesAfterTheLastExistingFolder_WhenAnotherIsMissing()
+        {
+            // A stand-in for the bundled rsync that prints only rsync's closing summary line.
+            var rsyncPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Rsync", "bin", "rsync.exe");
+            Directory.CreateDirectory(Path.GetDirectoryName(rsyncPath));
+            File.WriteAllText(rsyncPath, "#!/bin/sh\necho 'total size is 4  speedup is 1.00'\n");
+            Process.Start("chmod", "+x \"" + rsyncPath + "\"").WaitForExit();
+            var root = Path.Combine(Path.GetTempPath(), "RsyncApiTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "Source"));
+            var rsync = new RsyncAPI();
+            var finished = 0;
+            rsync.ProcessFinished += (s, e) => finished++;
+
+            try
+            {
+                rsync.CopyFiles(null, new AppInformation(), new[] { Path.Combine(root, "Source"), Path.Combine(root, "missing") }, Path.Combine(root, "Target"));
+
+                Assert.Equal(1, finished);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+                Directory.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets"), true);
             }
         }
     }

@@ -5,6 +5,7 @@ using System.Xml;
 using EasyBackup.Helpers;
 using EasyBackup.Model;
 using EasyBackup.ViewModel.Commands;
+using EasyBackup.ViewModel.ViewModels;
 using Xunit;
 
 namespace EasyBackup.Tests.EasyBackup
@@ -66,6 +67,17 @@ namespace EasyBackup.Tests.EasyBackup
             Assert.Equal(new[] { photos, music }, excludes.Keys);
             Assert.Equal(new[] { photos + @"\Raw" }, excludes[photos].ToList());
             Assert.Equal(new[] { settings.Drive }, excludes[music].ToList());
+        }
+
+        [Fact]
+        public void RestoreOpensTheBackupFolderOnlyOnceOneIsChosen()
+        {
+            var restore = new RestoreBackupViewModel();
+            restore.DisplayBackups.Add(new System.DateTime(2024, 2, 3, 9, 0, 0));
+
+            Assert.False(restore.ShowBackUpPathCommand.CanExecute(null));
+            restore.ChosenBackuPath = Dir;
+            Assert.True(restore.ShowBackUpPathCommand.CanExecute(null));
         }
     }
 }

@@ -140,6 +140,7 @@ namespace EasyBackup.Helpers
                 ViewHelper.ExecuteOnGuiThread(() =>
                 {
                     ResultChanged?.Invoke(this, _language.GetTranslation("EasyBackup.Settings.Error"));
+                    IsCalculatingChanged?.Invoke(this, false);
                 });
             }
         }
@@ -151,6 +152,7 @@ namespace EasyBackup.Helpers
                 ViewHelper.ExecuteOnGuiThread(() =>
                 {
                     ResultChanged?.Invoke(this, _language.GetTranslation("EasyBackup.Settings.Error"));
+                    IsCalculatingChanged?.Invoke(this, false);
                 });
             }
 

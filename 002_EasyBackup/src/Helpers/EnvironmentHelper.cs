@@ -90,7 +90,8 @@ namespace EasyBackup.Helpers
 
                 if (key != null)
                 {
-                    return key.GetValue(subFolder).ToString();
+                    using (key)
+                        return key.GetValue(subFolder).ToString();
                 }
             }
             catch (Exception)

@@ -10,7 +10,7 @@ namespace EasyBackup.Helpers
 {
     internal static class PermissionHandler
     {
-        private static readonly IdentityReference _everyoneIdentity = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
+        private static readonly IdentityReference _userIdentity = WindowsIdentity.GetCurrent().User;
 
         public static void AdjustRules(string path)
         {
@@ -33,7 +33,7 @@ namespace EasyBackup.Helpers
                         fileSecurity.RemoveAccessRule(accessRule);
                     }
 
-                    fileSecurity.AddAccessRule(new FileSystemAccessRule(_everyoneIdentity, FileSystemRights.FullControl, AccessControlType.Allow));
+                    fileSecurity.AddAccessRule(new FileSystemAccessRule(_userIdentity, FileSystemRights.FullControl, AccessControlType.Allow));
                     File.SetAccessControl(path, fileSecurity);
                 }
                 catch (FileNotFoundException)
@@ -58,8 +58,8 @@ namespace EasyBackup.Helpers
                         directorySecurity.RemoveAccessRule(accessRule);
                     }
 
-                    directorySecurity.AddAccessRule(new FileSystemAccessRule(_everyoneIdentity, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
-                    directorySecurity.AddAccessRule(new FileSystemAccessRule(_everyoneIdentity, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+                    directorySecurity.AddAccessRule(new FileSystemAccessRule(_userIdentity, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
+                    directorySecurity.AddAccessRule(new FileSystemAccessRule(_userIdentity, FileSystemRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
                     Directory.SetAccessControl(path, directorySecurity);
 
                     var folder = new ZlpDirectoryInfo(path).GetDirectories();

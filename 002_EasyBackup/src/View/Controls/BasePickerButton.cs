@@ -52,7 +52,8 @@ namespace EasyBackup.View.Controls
 
         private void PART_Popup_Opened(object sender, System.EventArgs e)
         {
-            // Wheel handling is attached only while the popup is open.
+            // Wheel handling is attached only while the popup is open, once however often it opens.
+            MouseWheel -= OnMouseWheel;
             MouseWheel += OnMouseWheel;
         }
 

@@ -198,6 +198,8 @@ namespace EasyBackup.View.Controls
 
         private void ChangeSelectionByIndex(int index)
         {
+            if (PART_List.Items.Count == 0) return;
+
             SelectedIndex = index;
             SelectedItem = PART_List.Items[SelectedIndex];
         }

@@ -62,7 +62,9 @@ namespace EasyBackup.View.Controls
             InitializeWeekDays();
             InitializeComponent();
             
-            AbstractApplication.Language.LanguageChanged += LanguageChanged;
+            // Follows the language only while shown, so a closed view's control can be collected.
+            Loaded += (s, e) => AbstractApplication.Language.LanguageChanged += LanguageChanged;
+            Unloaded += (s, e) => AbstractApplication.Language.LanguageChanged -= LanguageChanged;
         }
 
         public static string GetAbbreviatedDayName(DayOfWeek dayOfWeek)

@@ -103,7 +103,7 @@ namespace EasyBackup.View.Controls
             {
                 // Keeps the leading separator, which getDateFromFolderName skips.
                 string tempFolder = folder.Substring(folder.LastIndexOf("\\"));
-                if (tempFolder.StartsWith("!"))
+                if (tempFolder.StartsWith("\\!"))
                 {
                     continue;
                 }
@@ -119,7 +119,7 @@ namespace EasyBackup.View.Controls
             foreach (string folder in System.IO.Directory.GetDirectories(path + weeks))
             {
                 string tempFolder = folder.Substring(folder.LastIndexOf("\\"));
-                if (tempFolder.StartsWith("!"))
+                if (tempFolder.StartsWith("\\!"))
                 {
                     continue;
                 }
@@ -133,7 +133,7 @@ namespace EasyBackup.View.Controls
             foreach (string folder in System.IO.Directory.GetDirectories(path + months))
             {
                 string tempFolder = folder.Substring(folder.LastIndexOf("\\"));
-                if (tempFolder.StartsWith("!"))
+                if (tempFolder.StartsWith("\\!"))
                 {
                     continue;
                 }
@@ -147,7 +147,7 @@ namespace EasyBackup.View.Controls
             foreach (string folder in System.IO.Directory.GetDirectories(path + years))
             {
                 string tempFolder = folder.Substring(folder.LastIndexOf("\\"));
-                if (tempFolder.StartsWith("!"))
+                if (tempFolder.StartsWith("\\!"))
                 {
                     continue;
                 }
@@ -199,6 +199,10 @@ namespace EasyBackup.View.Controls
 
         private void selectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Clearing the other calendar below raises this again with nothing added; that must
+            // not clear the date just picked.
+            if (e.AddedItems.Count == 0) return;
+
             if (sender.Equals(LeftCalendar))
             {
                 RightCalendar.SelectedDate = null;

@@ -34,7 +34,9 @@ namespace EasyBackup.View.Controls
 
         public ScrollableDatePicker()
         {
-            AbstractApplication.Language.LanguageChanged += OnLanguageChanged;
+            // Follows the language only while shown, so a closed view's picker can be collected.
+            Loaded += (s, e) => AbstractApplication.Language.LanguageChanged += OnLanguageChanged;
+            Unloaded += (s, e) => AbstractApplication.Language.LanguageChanged -= OnLanguageChanged;
 
             UpdateMonths();
 

@@ -37,9 +37,9 @@ public class MultiBooleanConverter : IMultiValueConverter
             return false;
         }
 
-        // Every element is cast to bool, so a non-bool value throws InvalidCastException. An empty
-        // array yields true.
-        return values.Select(x => (bool)x).ToArray().All(x => x);
+        // A value that is not a bool, such as an unresolved binding's UnsetValue, counts as false.
+        // An empty array yields true.
+        return values.Select(x => x is true).ToArray().All(x => x);
     }
 
     public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

@@ -20,9 +20,8 @@ public class
             // A non-string parameter becomes null, which adds nothing to the key.
             var suffix = parameter as string;
 
-            // Only a string naming an EBViewKind is parsed. Any other value leaves the prefix
-            // empty.
-            if (Enum.TryParse(value as string, out EBViewKind v))
+            // An EBViewKind, or a string naming one. Any other value leaves the prefix empty.
+            if (value is EBViewKind v || Enum.TryParse(value as string, out v))
             {
                 switch (v)
                 {

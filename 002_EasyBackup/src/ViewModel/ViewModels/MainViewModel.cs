@@ -121,6 +121,7 @@ namespace EasyBackup.ViewModel.ViewModels
                     t.Stop();
                     t.Dispose();
                 }
+                _backupTimers.Clear();
             }
 
             if (BackupJobs.NextBackups.Count > 0)

@@ -281,6 +281,8 @@ namespace EasyBackup.ViewModel.ViewModels
             catch (Exception e)
             {
                 Log?.Warn("Error testing access to: " + testPath, e);
+                Watcher.Created -= TestFileCreation;
+                DeleteTestFolder(ZlpPathHelper.Combine(Watcher.Path, "test"));
             }            
         }
 
@@ -329,7 +331,7 @@ namespace EasyBackup.ViewModel.ViewModels
                 var testPath = ZlpPathHelper.Combine(Watcher.Path, "test");
                 if (!DeleteTestFolder(testPath))
                 {
-                    testPath = testPath.Remove(testPath.LastIndexOf('!'), 1);
+                    if (testPath.Contains("!")) testPath = testPath.Remove(testPath.LastIndexOf('!'), 1);
                     DeleteTestFolder(testPath);
                 }
                 Log?.Info($"Test folder '{testPath}' exists: {ZlpIOHelper.DirectoryExists(testPath)}");

@@ -34,7 +34,7 @@ namespace EasyBackup.ViewModel.ViewModels
         public RestoreBackupViewModel()
         {
             ShowBackUpPathCommand = new RelayCommand(ShowBackUpPath,
-                delegate { return DisplayBackups.Count > 0; });
+                delegate { return DisplayBackups.Count > 0 && !string.IsNullOrEmpty(ChosenBackuPath); });
         }
 
         private void ShowBackUpPath(object? obj)

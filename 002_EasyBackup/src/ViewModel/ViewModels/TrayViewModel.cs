@@ -93,6 +93,7 @@ namespace EasyBackup.ViewModel.ViewModels
                 OngoingBackupNotification ongoingBackupNotification = new(filesToBackup.ToList());
                 mainViewModel.OngoingBackupViewModel.UserControl = ongoingBackupNotification;
 
+                mainViewModel.RsyncAPI.ProcessFinished -= TrayBackupFinished;
                 mainViewModel.RsyncAPI.ProcessFinished += TrayBackupFinished;
                 ViewHelper.ExecuteOnGuiThread(() =>
                 {
@@ -132,10 +133,19 @@ namespace EasyBackup.ViewModel.ViewModels
 
             if (ZlpIOHelper.FileExists(configPath))
             {
-                XmlDocument document = new XmlDocument();
-                document.Load(configPath);
+                string ID;
+                try
+                {
+                    XmlDocument document = new XmlDocument();
+                    document.Load(configPath);
 
-                string ID = document.GetElementsByTagName("ID")[0].InnerText;
+                    ID = document.GetElementsByTagName("ID")[0].InnerText;
+                }
+                catch (Exception ex)
+                {
+                    AbstractApplication.Log?.Error("Could not read the backup config: " + configPath, ex);
+                    return false;
+                }
 
                 BackupJobs backupJobs = MainViewModel.GetInstance().BackupJobs;
                 if (
@@ -172,6 +182,7 @@ namespace EasyBackup.ViewModel.ViewModels
                     if (!TryShowWindow())
                     {
                         _window.WindowState = WindowState.Minimized;
+                        mainViewModel.RsyncAPI.ProcessFinished -= TrayBackupFinished;
                         mainViewModel.RsyncAPI.ProcessFinished += TrayBackupFinished;
                     }
                 }

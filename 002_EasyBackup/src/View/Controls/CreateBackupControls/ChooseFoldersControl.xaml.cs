@@ -125,22 +125,25 @@ namespace EasyBackup.View.Controls.CreateBackupControls
             // blocked.
             new Thread(() =>
             {
-
-                //cancel a running calculation before starting a new one
-                if (!_worker.IsBusy)
+                // One restart at a time, so two threads never both start an idle worker.
+                lock (_resetEvent)
                 {
-                    // The signal of an earlier finished run must not end the next wait.
-                    _resetEvent.Reset();
-                    _worker.RunWorkerAsync(temp);
-                }
-                else
-                {
-                    _worker.CancelAsync();
+                    //cancel a running calculation before starting a new one
+                    if (!_worker.IsBusy)
+                    {
+                        // The signal of an earlier finished run must not end the next wait.
+                        _resetEvent.Reset();
+                        _worker.RunWorkerAsync(temp);
+                    }
+                    else
+                    {
+                        _worker.CancelAsync();
 
-                    // RunWorkerAsync throws on a busy worker, so this waits until WorkerFinished
-                    // signals.
-                    _resetEvent.WaitOne();
-                    _worker.RunWorkerAsync(temp);
+                        // RunWorkerAsync throws on a busy worker, so this waits until WorkerFinished
+                        // signals.
+                        _resetEvent.WaitOne();
+                        _worker.RunWorkerAsync(temp);
+                    }
                 }
             }).Start();
 
@@ -177,7 +180,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
 
             foreach (string child in (DataContext as CreateBackupViewModel).BackupFolders)
             {
-                if (folder.StartsWith(child + "\\"))
+                if (folder.StartsWith(child.TrimEnd('\\') + "\\"))
                     return true;
             }
 
@@ -234,17 +237,17 @@ namespace EasyBackup.View.Controls.CreateBackupControls
             string unit = "";
             // Values are divided by 1024 and truncated, e.g. 50000 bytes show "48 KB", 5000000
             // show "4 MB" and 3000000000 show "2 GB".
-            if(sizeInBytes < 1000)
+            if(sizeInBytes < 1024)
             {
                 unit = "Bytes";
                 sizeString = (sizeInBytes).ToString();
             }
-            else if(sizeInBytes < 100000)
+            else if(sizeInBytes < 1024 * 1024)
             {
                 unit = "KB";
                 sizeString = (sizeInBytes / 1024).ToString();
             }
-            else if(sizeInBytes < 100000000)
+            else if(sizeInBytes < 1024 * 1024 * 1024)
             {
                 unit = "MB";
                 sizeString = (sizeInBytes / 1024 / 1024).ToString();

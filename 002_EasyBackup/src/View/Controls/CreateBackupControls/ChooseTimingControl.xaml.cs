@@ -23,8 +23,9 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         private void HourBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             var tb = sender as TextBox;
-            // Checks the box text with the new input appended, as the minute box does.
-            string txt = tb.Text + e.Text;
+            // Checks the box text as it will read, the input replacing the selection, as the minute
+            // box does.
+            string txt = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
             int num = 0;
             if (int.TryParse(txt, out num) && (num > -1) && (num < 24))
             {
@@ -45,9 +46,9 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         private void MinuteBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             var tb = sender as TextBox;
-            // Checks the box text with the new input appended, e.g. "5" then "9" gives 59 and
-            // passes, while "6" then "0" gives 60 and is blocked.
-            string txt = tb.Text + e.Text;
+            // Checks the box text as it will read, the input replacing the selection, e.g. "5" then
+            // "9" gives 59 and passes, while "6" then "0" gives 60 and is blocked.
+            string txt = tb.Text.Remove(tb.SelectionStart, tb.SelectionLength).Insert(tb.SelectionStart, e.Text);
             int num = 0;
             if (int.TryParse(txt, out num) && num > -1 && num < 60)
             {

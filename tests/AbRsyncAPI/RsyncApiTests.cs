@@ -40,10 +40,11 @@ namespace EasyBackup.Tests.AbRsyncAPI
         [Fact]
         public void CopyFiles_FinishesAfterTheLastExistingFolder_WhenAnotherIsMissing()
         {
-            // A stand-in for the bundled rsync that prints only rsync's closing summary line.
+            // A stand-in for the bundled rsync that prints only rsync's closing summary line, late
+            // enough for the run to set its priority first.
             var rsyncPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Assets", "Rsync", "bin", "rsync.exe");
             Directory.CreateDirectory(Path.GetDirectoryName(rsyncPath));
-            File.WriteAllText(rsyncPath, "#!/bin/sh\necho 'total size is 4  speedup is 1.00'\n");
+            File.WriteAllText(rsyncPath, "#!/bin/sh\nsleep 0.5\necho 'total size is 4  speedup is 1.00'\n");
             Process.Start("chmod", "+x \"" + rsyncPath + "\"").WaitForExit();
             var root = Path.Combine(Path.GetTempPath(), "RsyncApiTests_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "Source"));

@@ -10,11 +10,11 @@ namespace AbRsyncAPI
         /// <summary>
         /// Creates a new instance of RsyncEventArgs class.
         /// </summary>
-        /// <param name="filePath">Rsync message data.</param>
-        public RsyncEventArgs(string filePath)
+        /// <param name="message">Rsync message data.</param>
+        public RsyncEventArgs(string message)
         {
             // Holds any rsync message: a copied path, error text or a status line.
-            RSyncMessage = filePath;
+            RSyncMessage = message;
         }
 
         public string RSyncMessage { get; }

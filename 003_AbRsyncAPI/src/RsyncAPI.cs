@@ -466,9 +466,7 @@ namespace AbRsyncAPI
                 var rootVolume = Path.GetPathRoot(file);
                 if (fileGroups.ContainsKey(rootVolume))
                 {
-                    var fileList = fileGroups[rootVolume];
-                    fileList.Add(file);
-                    fileGroups[rootVolume] = fileList;
+                    fileGroups[rootVolume].Add(file);
                 }
                 else
                 {
@@ -573,7 +571,7 @@ namespace AbRsyncAPI
             // Only exclusions registered under this exact folder key apply.
             if (excludeFolders.ContainsKey(saveFolder))
             {
-                excludeFolderList.UnionWith(excludeFolders[saveFolder].Select((c) => c).ToList());
+                excludeFolderList.UnionWith(excludeFolders[saveFolder]);
             }
 
             if (excludeFolderList.Count > 0)

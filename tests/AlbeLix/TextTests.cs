@@ -42,9 +42,9 @@ namespace EasyBackup.Tests.AlbeLix
         [Fact]
         public void GuardBounds()
         {
-            Assert.Throws<ArgumentNullException>(() => Guard.ThrowIfNullorLess(0, "n"));
-            Guard.ThrowIfLessThanNull(0, "n");
-            Assert.Throws<ArgumentNullException>(() => Guard.ThrowIfLessThanNull(-1, "n"));
+            Assert.Throws<ArgumentNullException>(() => Guard.ThrowIfZeroOrLess(0, "n"));
+            Guard.ThrowIfLessThanZero(0, "n");
+            Assert.Throws<ArgumentNullException>(() => Guard.ThrowIfLessThanZero(-1, "n"));
             Guard.ThrowIfOutOfBounds(10, 1, 10, "n");
             Assert.Throws<ArgumentNullException>(() => Guard.ThrowIfOutOfBounds(11, 1, 10, "n"));
             Assert.Throws<ArgumentNullException>(() => Guard.ThrowIfNullOrWhitespace(" ", "s"));

@@ -50,10 +50,10 @@ namespace AlbeLix.AttachedProperties
         /// </summary>
         public static void SetLeft(UIElement element, double value)
         {
-            if (element is FrameworkElement element1)
+            if (element is FrameworkElement frameworkElement)
             {
-                Thickness thickness = element1.Margin;
-                element1.Margin = new Thickness(value, thickness.Top, thickness.Right, thickness.Bottom);
+                Thickness thickness = frameworkElement.Margin;
+                frameworkElement.Margin = new Thickness(value, thickness.Top, thickness.Right, thickness.Bottom);
             }
         }
 
@@ -67,10 +67,10 @@ namespace AlbeLix.AttachedProperties
 
         public static void SetTop(UIElement element, double value)
         {
-            if (element is FrameworkElement element1)
+            if (element is FrameworkElement frameworkElement)
             {
-                Thickness thickness = element1.Margin;
-                element1.Margin = new Thickness(thickness.Left, value, thickness.Right, thickness.Bottom);
+                Thickness thickness = frameworkElement.Margin;
+                frameworkElement.Margin = new Thickness(thickness.Left, value, thickness.Right, thickness.Bottom);
             }
         }
 
@@ -81,10 +81,10 @@ namespace AlbeLix.AttachedProperties
 
         public static void SetRight(UIElement element, double value)
         {
-            if (element is FrameworkElement element1)
+            if (element is FrameworkElement frameworkElement)
             {
-                Thickness thickness = element1.Margin;
-                element1.Margin = new Thickness(thickness.Left, thickness.Top, value, thickness.Bottom);
+                Thickness thickness = frameworkElement.Margin;
+                frameworkElement.Margin = new Thickness(thickness.Left, thickness.Top, value, thickness.Bottom);
             }
         }
 
@@ -95,10 +95,10 @@ namespace AlbeLix.AttachedProperties
 
         public static void SetBottom(UIElement element, double value)
         {
-            if (element is FrameworkElement element1)
+            if (element is FrameworkElement frameworkElement)
             {
-                Thickness thickness = element1.Margin;
-                element1.Margin = new Thickness(thickness.Left, thickness.Top, thickness.Right, value);
+                Thickness thickness = frameworkElement.Margin;
+                frameworkElement.Margin = new Thickness(thickness.Left, thickness.Top, thickness.Right, value);
             }
         }
 

@@ -16,8 +16,8 @@ namespace AlbeLix.Converter
         public object Convert(object size, Type targetType, object parameter, CultureInfo culture)
         {
             // The value must be a boxed long; any other type makes the cast throw.
-            var _s = (long) size;
-            if (_s == 0) // edge case
+            var bytes = (long) size;
+            if (bytes == 0) // edge case
             {
                 if (parameter != null && parameter.ToString() == "Value")
                 {
@@ -31,25 +31,25 @@ namespace AlbeLix.Converter
                 return "0 KB/s";
             }
 
-            long positive = Math.Abs(_s);
+            long positive = Math.Abs(bytes);
             // The exponent picks the unit, e.g. 1536 gives log1024 of about 1.06, so i is 1 and
             // the text is "1.5 KB/s".
             var toRound = Math.Floor(Math.Log(positive, 1024));
             int i = System.Convert.ToInt32(toRound);
-            var p = Math.Pow(1024, i);
-            var s1 = (double)Math.Round(positive / p, 1);
+            var unitSize = Math.Pow(1024, i);
+            var scaled = (double)Math.Round(positive / unitSize, 1);
 
             if (parameter != null && parameter.ToString() == "Value")
             {
                 // The sign is put back after scaling, so negative rates show as e.g. "-1.5".
-                return (Math.Sign(_s) * s1).ToString();
+                return (Math.Sign(bytes) * scaled).ToString();
             }
             else if (parameter != null && parameter.ToString() == "Filetype")
             {
                 return SizeSuffixes[i];
             }
 
-            return (Math.Sign(_s) * s1).ToString() + " " + SizeSuffixes[i];
+            return (Math.Sign(bytes) * scaled).ToString() + " " + SizeSuffixes[i];
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -72,19 +72,19 @@ namespace AlbeLix.Converter
             }
             // From this point every value has to be a boxed bool; a null or a value of another
             // type throws during enumeration.
-            var valuesBb = values.Cast<bool>();
+            var bools = values.Cast<bool>();
             switch (multiBoolToVisibilityOption)
             {
                 case MultiBoolToVisibilityOption.VisibleWhenOneFalse:
-                    return valuesBb.Any(c => c == false) ? Visibility.Visible : Visibility.Collapsed;
+                    return bools.Any(c => c == false) ? Visibility.Visible : Visibility.Collapsed;
                 case MultiBoolToVisibilityOption.VisibleWhenOneTrue:
-                    return valuesBb.Any(c => c == true) ? Visibility.Visible : Visibility.Collapsed;
+                    return bools.Any(c => c == true) ? Visibility.Visible : Visibility.Collapsed;
                 case MultiBoolToVisibilityOption.VisibleWhenAllFalse:
-                    return valuesBb.Any(c => c == true) ? Visibility.Collapsed : Visibility.Visible;
+                    return bools.Any(c => c == true) ? Visibility.Collapsed : Visibility.Visible;
                 case MultiBoolToVisibilityOption.VisibleWhenAllTrue:
                 // An option value that is not defined is handled like VisibleWhenAllTrue.
                 default:
-                    return valuesBb.Any(c => c == false) ? Visibility.Collapsed : Visibility.Visible;              
+                    return bools.Any(c => c == false) ? Visibility.Collapsed : Visibility.Visible;              
 
             }
         }

@@ -72,24 +72,24 @@ namespace AlbeLix.Converter
             }
             // From this point every value has to be a boxed Visibility; a null or a value of
             // another type throws during enumeration.
-            var valuesBb = values.Cast<Visibility>();
+            var visibilities = values.Cast<Visibility>();
             switch (multivisToVisOption)
             {
                 case MultiVisibilityToVisibilityOption.VisibleWhenOneVisible:
-                    return valuesBb.Any(c => c == Visibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
+                    return visibilities.Any(c => c == Visibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
                 case MultiVisibilityToVisibilityOption.VisibleWhenAllCollapsed:
                     // Hidden counts as not Collapsed, so {Collapsed, Hidden} gives Collapsed.
-                    return valuesBb.Any(c => c != Visibility.Collapsed) ? Visibility.Collapsed : Visibility.Visible;
+                    return visibilities.Any(c => c != Visibility.Collapsed) ? Visibility.Collapsed : Visibility.Visible;
                 case MultiVisibilityToVisibilityOption.VisibleWhenOneCollapsed:
-                    return valuesBb.Any(c => c == Visibility.Collapsed) ? Visibility.Visible : Visibility.Collapsed;
+                    return visibilities.Any(c => c == Visibility.Collapsed) ? Visibility.Visible : Visibility.Collapsed;
                 case MultiVisibilityToVisibilityOption.VisibleWhenAllHidden:
-                    return valuesBb.Any(c => c != Visibility.Hidden) ? Visibility.Collapsed : Visibility.Visible;
+                    return visibilities.Any(c => c != Visibility.Hidden) ? Visibility.Collapsed : Visibility.Visible;
                 case MultiVisibilityToVisibilityOption.VisibleWhenOneHidden:
-                    return valuesBb.Any(c => c == Visibility.Hidden) ? Visibility.Visible : Visibility.Collapsed;
+                    return visibilities.Any(c => c == Visibility.Hidden) ? Visibility.Visible : Visibility.Collapsed;
                 case MultiVisibilityToVisibilityOption.VisibleWhenAllVisible:
                 // An option value that is not defined is handled like VisibleWhenAllVisible.
                 default:
-                    return valuesBb.Any(c => c != Visibility.Visible) ? Visibility.Collapsed : Visibility.Visible;
+                    return visibilities.Any(c => c != Visibility.Visible) ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 

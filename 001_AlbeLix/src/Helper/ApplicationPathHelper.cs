@@ -194,10 +194,10 @@ namespace AlbeLix.Helper
 
             // The key with the "_is1" suffix is tried before the plain id, so it wins when both
             // exist.
-            RegistryKey key = getAppSetupAppId(log, RegistryView.Registry32, appInfo.SetupAppId + "_is1");
+            RegistryKey key = OpenUninstallKey(log, RegistryView.Registry32, appInfo.SetupAppId + "_is1");
             if (key == null)
             {
-                key = getAppSetupAppId(log, RegistryView.Registry32, appInfo.SetupAppId);
+                key = OpenUninstallKey(log, RegistryView.Registry32, appInfo.SetupAppId);
             }
             if (key != null)
             {
@@ -213,10 +213,10 @@ namespace AlbeLix.Helper
 
             if (WindowsVersionHelper.is64bit())
             {
-                key = getAppSetupAppId(log, RegistryView.Registry64, appInfo.SetupAppId + "_is1");
+                key = OpenUninstallKey(log, RegistryView.Registry64, appInfo.SetupAppId + "_is1");
                 if (key == null)
                 {
-                    key = getAppSetupAppId(log, RegistryView.Registry64, appInfo.SetupAppId);
+                    key = OpenUninstallKey(log, RegistryView.Registry64, appInfo.SetupAppId);
                 }
                 if (key != null)
                 {
@@ -235,7 +235,7 @@ namespace AlbeLix.Helper
         /// Opens Uninstall\&lt;id&gt; under HKLM in the given view. Any registry error is logged
         /// and turns into null, so callers cannot tell "missing" from "denied".
         /// </summary>
-        private static RegistryKey getAppSetupAppId(IAbLog log, RegistryView registryView, string appSetupAppId, bool writeableKey = false)
+        private static RegistryKey OpenUninstallKey(IAbLog log, RegistryView registryView, string appSetupAppId, bool writeableKey = false)
         {
             try
             {

@@ -26,7 +26,7 @@ namespace AlbeLix.Helper
         /// <summary>
         /// Rejects zero and negatives; only values of 1 or more pass.
         /// </summary>
-        public static void ThrowIfNullorLess(int objectToCheck, string parameterName)
+        public static void ThrowIfZeroOrLess(int objectToCheck, string parameterName)
         {
             if (objectToCheck <= 0)
             {
@@ -36,7 +36,7 @@ namespace AlbeLix.Helper
         /// <summary>
         /// Rejects only negatives; zero passes.
         /// </summary>
-        public static void ThrowIfLessThanNull(int objectToCheck, string parameterName)
+        public static void ThrowIfLessThanZero(int objectToCheck, string parameterName)
         {
             if (objectToCheck < 0)
             {

@@ -71,7 +71,7 @@ namespace AlbeLix.Helper
 
                     // First choice is the program registered as the user's default http handler,
                     // started directly with the address as its argument.
-                    var browserPath = GetFirefoxLocationSpecial();
+                    var browserPath = GetDefaultBrowserPath();
                     if (!String.IsNullOrEmpty(browserPath))
                     {
                         Process.Start(browserPath, website);
@@ -146,7 +146,7 @@ namespace AlbeLix.Helper
         }
 
 
-        private static string GetFirefoxLocationSpecial()
+        private static string GetDefaultBrowserPath()
         {
             string keyPath = null;
             // The per-user UserChoice ProgId takes priority over the machine-wide http command

@@ -90,14 +90,14 @@ namespace AlbeLix.Helper
 		private static void HandlePartitionQuery(ManagementScope scope, char driveLetter, ref Dictionary<string, string> dict)
 		{
 			string msftSearchString = string.Format("SELECT * FROM MSFT_PARTITION WHERE DriveLetter='{0}'", driveLetter);
-			var wql = GetManagementBaseObject(scope, msftSearchString);
-			if (wql != null)
+			var partition = GetManagementBaseObject(scope, msftSearchString);
+			if (partition != null)
 			{
-				dict.Add("OperationalStatus", GetStringValue(wql, "OperationalStatus"));
-				dict.Add("PartitionNumber", GetStringValue(wql, "PartitionNumber"));
-				dict.Add("DiskNumber", GetStringValue(wql, "DiskNumber"));
-				dict.Add("DiskId", GetStringValue(wql, "DiskId"));
-				dict.Add("Size", GetStringValue(wql, "Size"));
+				dict.Add("OperationalStatus", GetStringValue(partition, "OperationalStatus"));
+				dict.Add("PartitionNumber", GetStringValue(partition, "PartitionNumber"));
+				dict.Add("DiskNumber", GetStringValue(partition, "DiskNumber"));
+				dict.Add("DiskId", GetStringValue(partition, "DiskId"));
+				dict.Add("Size", GetStringValue(partition, "Size"));
 			}
 		}
 
@@ -105,13 +105,13 @@ namespace AlbeLix.Helper
 		{
 			// The partition's disk number is the physical drive number in the device id; win32
 			// classes live in the cimv2 namespace, not in the storage one.
-			var msftPhysicalDiskSearchString = string.Format("SELECT * FROM win32_diskdrive WHERE deviceid = '\\\\\\\\.\\\\PHYSICALDRIVE{0}'", dict["DiskNumber"]);
-			var wql2 = GetManagementBaseObject(new ManagementScope(@"\root\cimv2"), msftPhysicalDiskSearchString);
-			if (wql2 == null)
+			var diskDriveSearchString = string.Format("SELECT * FROM win32_diskdrive WHERE deviceid = '\\\\\\\\.\\\\PHYSICALDRIVE{0}'", dict["DiskNumber"]);
+			var diskDrive = GetManagementBaseObject(new ManagementScope(@"\root\cimv2"), diskDriveSearchString);
+			if (diskDrive == null)
 			{
 				return;
 			}
-			string uniqueId = GetStringValue(wql2, "SerialNumber");
+			string uniqueId = GetStringValue(diskDrive, "SerialNumber");
 			dict.Add("SerialNumber", uniqueId);
 			// An empty serial cannot identify a disk, so the MSFT_Disk and MSFT_PhysicalDisk
 			// lookups are skipped.
@@ -150,15 +150,15 @@ namespace AlbeLix.Helper
 		/// A value that is not an integer or not a key comes back unchanged; for example "4" maps
 		/// to "SSD" in the device table and "99" stays "99".
 		/// </summary>
-		private static string GetStringOrDefault(Dictionary<int, string> deviceTypes, string value)
+		private static string GetStringOrDefault(Dictionary<int, string> codeNames, string value)
 		{
 			int intValue;
 			string stringValue;
 
 			// try to parse value number and see if it exists in dictionary
-			if (int.TryParse(value, out intValue) && deviceTypes.Keys.Contains(intValue))
+			if (int.TryParse(value, out intValue) && codeNames.Keys.Contains(intValue))
 				// if it does return text version
-				stringValue = deviceTypes[intValue];
+				stringValue = codeNames[intValue];
 			else
 				// otherwise returned passed value
 				stringValue = value;
@@ -167,10 +167,10 @@ namespace AlbeLix.Helper
 		}
 
 
-		private static string GetStringValue(ManagementBaseObject wql, string attribute)
+		private static string GetStringValue(ManagementBaseObject managementObject, string attribute)
 		{
 			// A missing or null property becomes an empty string, so callers never see null.
-			return wql[attribute] != null ? wql[attribute].ToString().Trim() : string.Empty;
+			return managementObject[attribute] != null ? managementObject[attribute].ToString().Trim() : string.Empty;
 		}
 
 		/// <summary>

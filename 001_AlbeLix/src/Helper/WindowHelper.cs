@@ -35,11 +35,11 @@ namespace AlbeLix.Helper {
 				return;
 
 			// Without a centred owner, the centre point is the middle of the primary screen.
-			var screenWidth = SystemParameters.PrimaryScreenWidth / 2;
-			var screenHeight = SystemParameters.PrimaryScreenHeight / 2;
+			var centerX = SystemParameters.PrimaryScreenWidth / 2;
+			var centerY = SystemParameters.PrimaryScreenHeight / 2;
 			if (window.WindowStartupLocation == WindowStartupLocation.CenterOwner && window.Owner != null) {
-				screenWidth = window.Owner.Left + (window.Owner.Width / 2);
-				screenHeight = window.Owner.Top + (window.Owner.Height / 2);
+				centerX = window.Owner.Left + (window.Owner.Width / 2);
+				centerY = window.Owner.Top + (window.Owner.Height / 2);
 			}
 
 			content.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
@@ -55,7 +55,7 @@ namespace AlbeLix.Helper {
 				window.Height = content.DesiredSize.Height;
 
 			var monitors = MonitorHelper.GetAllMonitors();
-			var monitor = MonitorHelper.GetMonitorFromPoint(monitors, screenWidth, screenHeight);
+			var monitor = MonitorHelper.GetMonitorFromPoint(monitors, centerX, centerY);
 
 			if (monitor == null)
 				monitor = MonitorHelper.GetMonitorFromPoint(monitors, 1, 1);
@@ -63,8 +63,8 @@ namespace AlbeLix.Helper {
 			if (monitor == null)
 				return;
 
-			var left = screenWidth - (window.Width / 2);
-			var top = screenHeight - (window.Height / 2);
+			var left = centerX - (window.Width / 2);
+			var top = centerY - (window.Height / 2);
 
 			// Clamped only at the left and top edges, so a large window may still run past the
 			// right or bottom.
@@ -73,7 +73,7 @@ namespace AlbeLix.Helper {
 		}
 
 		/// <Docs>see the following link http://stackoverflow.com/a/551847 </Docs>
-		public static void RemoveWindowFromALtTab(Window window) {
+		public static void RemoveWindowFromAltTab(Window window) {
 			WindowInteropHelper wndHelper = new WindowInteropHelper(window);
 
 			int exStyle = (int)GetWindowLong(wndHelper.Handle, (int)GWL.ExStyle);

@@ -36,22 +36,22 @@ namespace AlbeLix.Helper
 
                 // Throws if the WMI Version string has fewer than three dot-separated parts or
                 // non-numeric parts; the catch below then reports UnknownVersion and "Unknown".
-                Version = ConvertVersionStringToWindowsVersion(info.dwMajorVersion, info.dwMinorVersion);;
-                // otherInfo is the same WMI Version string, so the minor-version append below
+                Version = ConvertVersionStringToWindowsVersion(info.OsTypeCode, info.VersionNumber);;
+                // otherInfo is the same WMI Version string, so the version-number append below
                 // repeats it.
                 VersionString = info.otherInfo;
                 // Empty for anything other than Win10/Win11, and also when the version string
                 // cannot be split into three parts.
-                UpdateVersion = ConvertUpdateToString(Version, info.dwMinorVersion);
+                UpdateVersion = ConvertUpdateToString(Version, info.VersionNumber);
 
                 if (!string.IsNullOrEmpty(info.OsType))
                     VersionString += " " + info.OsType;
                 if (!string.IsNullOrEmpty(info.ProductName))
                     VersionString += " " + info.ProductName;
-                if (!string.IsNullOrEmpty(info.ReleaseId))
-                    VersionString += " " + info.ReleaseId;
-                if (!string.IsNullOrEmpty(info.dwMinorVersion))
-                    VersionString += " , " + info.dwMinorVersion;
+                if (!string.IsNullOrEmpty(info.CsdVersion))
+                    VersionString += " " + info.CsdVersion;
+                if (!string.IsNullOrEmpty(info.VersionNumber))
+                    VersionString += " , " + info.VersionNumber;
                 if (!string.IsNullOrEmpty(info.BuildNumber))
                     VersionString += " , " + info.BuildNumber;
                 // Only reached if every WMI value was null or empty.
@@ -109,14 +109,14 @@ namespace AlbeLix.Helper
                 // static constructor.
                 WindowsVersionInfo winInfo = GetWindowsVersionInfo();
 
-                clientInfo.Platform = winInfo.dwMinorVersion;
+                clientInfo.Platform = winInfo.VersionNumber;
                 clientInfo.Edition = winInfo.ProductType;
                 // A missing or non-numeric BuildNumber is reported as 0 rather than failing the
                 // whole description.
                 clientInfo.BuildNumber = Int32.TryParse(winInfo.BuildNumber, out var buildNumber) ? buildNumber : 0;
 
                 //try to extract service pack from latest info (e.g. "Service Pack 2")
-                if (!String.IsNullOrEmpty(winInfo.ReleaseId) && Int32.TryParse(winInfo.ReleaseId.Substring(winInfo.ReleaseId.Length - 1, 1), out var spNum))
+                if (!String.IsNullOrEmpty(winInfo.CsdVersion) && Int32.TryParse(winInfo.CsdVersion.Substring(winInfo.CsdVersion.Length - 1, 1), out var spNum))
                     clientInfo.ServicePack = spNum;
             }
             catch (Exception)
@@ -126,16 +126,12 @@ namespace AlbeLix.Helper
             return clientInfo;
         }
 
-        /// <summary>
-        /// Field names do not match their contents: dwMajorVersion holds OSType and
-        /// dwMinorVersion holds the full version string.
-        /// </summary>
         private struct WindowsVersionInfo
         {
             public string ProductName;
-            public string ReleaseId;
-            public ushort dwMajorVersion;
-            public string dwMinorVersion;
+            public string CsdVersion;
+            public ushort OsTypeCode;
+            public string VersionNumber;
             public string BuildNumber;
             public string OsType;
             public string ProductType;
@@ -158,12 +154,12 @@ namespace AlbeLix.Helper
                 // Holds the full "major.minor.build" string, e.g. "10.0.19045", which
                 // ConvertVersionStringToWindowsVersion and ConvertUpdateToString split on '.' and
                 // index up to [2].
-                info.dwMinorVersion = ros["Version"].ToString();
+                info.VersionNumber = ros["Version"].ToString();
                 // The service pack text, e.g. "Service Pack 2"; null when none is installed.
-                info.ReleaseId = ros["CSDVersion"] != null ? ros["CSDVersion"].ToString() : null;
+                info.CsdVersion = ros["CSDVersion"] != null ? ros["CSDVersion"].ToString() : null;
                 // The WMI OSType value (17 for Windows 9x, 18 for Windows NT), on which the switch
                 // in ConvertVersionStringToWindowsVersion branches.
-                info.dwMajorVersion = ushort.Parse(ros["OSType"].ToString());
+                info.OsTypeCode = ushort.Parse(ros["OSType"].ToString());
                 info.otherInfo = ros["Version"].ToString();
                 info.BuildNumber = ros["BuildNumber"].ToString();
                 // Unboxes directly to uint, so this throws if WMI returns the property as another
@@ -177,27 +173,27 @@ namespace AlbeLix.Helper
             return info;
         }
 
-        private static WindowsVersion ConvertVersionStringToWindowsVersion(ushort dwMajorVersion, string dwMinorVersion)
+        private static WindowsVersion ConvertVersionStringToWindowsVersion(ushort osTypeCode, string versionNumber)
         {
             // Example: "10.0.22631" gives major 10, minor 0 and build "22631"; the build stays a
             // string until the 10.0 branch parses it.
-            var version = dwMinorVersion.Split('.');
+            var version = versionNumber.Split('.');
             var major = int.Parse(version[0]);
             var minor = int.Parse(version[1]);
             var build = version[2];
 
-            WindowsVersion csdVersion = WindowsVersion.UnknownVersion;
+            WindowsVersion windowsVersion = WindowsVersion.UnknownVersion;
 
-            switch (dwMajorVersion)
+            switch (osTypeCode)
             {
                 case 17:
                     switch (minor)
                     {
                         case 10:
-                            csdVersion = WindowsVersion.Win98;
+                            windowsVersion = WindowsVersion.Win98;
                             break;
                         case 90:
-                            csdVersion = WindowsVersion.WinME;
+                            windowsVersion = WindowsVersion.WinME;
                             break;
                     }
                     break;
@@ -206,20 +202,20 @@ namespace AlbeLix.Helper
                     switch (major)
                     {
                         case 4:			// Windows NT  4.0
-                            csdVersion = WindowsVersion.WinNT;
+                            windowsVersion = WindowsVersion.WinNT;
                             break;
 
                         case 5:
                             switch (minor)
                             {
                                 case 0:
-                                    csdVersion = WindowsVersion.Win2000;
+                                    windowsVersion = WindowsVersion.Win2000;
                                     break;
                                 case 1:
-                                    csdVersion = WindowsVersion.WinXP;
+                                    windowsVersion = WindowsVersion.WinXP;
                                     break;
                                 case 2:
-                                    csdVersion = WindowsVersion.WinServer2003; // Windows XP Professional x64
+                                    windowsVersion = WindowsVersion.WinServer2003; // Windows XP Professional x64
                                     break;
                             }
                             break;
@@ -228,16 +224,16 @@ namespace AlbeLix.Helper
                             switch (minor)
                             {
                                 case 0:
-                                    csdVersion = WindowsVersion.WinVista;
+                                    windowsVersion = WindowsVersion.WinVista;
                                     break;
                                 case 1:
-                                    csdVersion = WindowsVersion.Win7;
+                                    windowsVersion = WindowsVersion.Win7;
                                     break;
                                 case 2:
-                                    csdVersion = WindowsVersion.Win8;
+                                    windowsVersion = WindowsVersion.Win8;
                                     break;
                                 case 3:
-                                    csdVersion = WindowsVersion.Win81;
+                                    windowsVersion = WindowsVersion.Win81;
                                     break;
                             }
                             break;
@@ -250,15 +246,15 @@ namespace AlbeLix.Helper
                                     // 11 build absent from those enums falls through to the server
                                     // checks and otherwise stays UnknownVersion.
                                     if (System.Enum.IsDefined(typeof(Windows10Version), int.Parse(build)))
-                                        csdVersion = WindowsVersion.Win10;
+                                        windowsVersion = WindowsVersion.Win10;
                                     else if (System.Enum.IsDefined(typeof(Windows11Version), int.Parse(build)))
-                                        csdVersion = WindowsVersion.Win11;
+                                        windowsVersion = WindowsVersion.Win11;
                                     else if (int.Parse(build) == 14393)
-                                        csdVersion = WindowsVersion.WinServer2016;
+                                        windowsVersion = WindowsVersion.WinServer2016;
                                     else if (int.Parse(build) == 17763)
-                                        csdVersion = WindowsVersion.WinServer2019;
+                                        windowsVersion = WindowsVersion.WinServer2019;
                                     else if (int.Parse(build) == 20348)
-                                        csdVersion = WindowsVersion.WinServer2022;
+                                        windowsVersion = WindowsVersion.WinServer2022;
 
                                     break;
                             }
@@ -267,10 +263,10 @@ namespace AlbeLix.Helper
                     break;
                     
                 default:
-                    csdVersion = WindowsVersion.UnknownVersion;
+                    windowsVersion = WindowsVersion.UnknownVersion;
                     break;
             }
-            return csdVersion;
+            return windowsVersion;
         }
 
         /// <summary>
@@ -278,12 +274,12 @@ namespace AlbeLix.Helper
         /// if the version is neither or the build is not numeric; Enum.GetName gives null for an
         /// undefined build.
         /// </summary>
-        private static string ConvertUpdateToString(WindowsVersion version, string minorVer)
+        private static string ConvertUpdateToString(WindowsVersion version, string versionNumber)
         {
             // Split runs outside the try, so a version string with fewer than three parts throws
             // to the caller.
-            var version1 = minorVer.Split('.');
-            var build = version1[2];
+            var versionParts = versionNumber.Split('.');
+            var build = versionParts[2];
             try
             {
                 switch (version)

@@ -7,9 +7,9 @@ namespace AlbeLix.Models
     /// </summary>
     public class Monitor
     {
-        public Monitor(Rect monitor, Rect workArea, string deviceName, bool isPrimary, int left, int right, int top, int bottom)
+        public Monitor(Rect bounds, Rect workArea, string deviceName, bool isPrimary, int left, int right, int top, int bottom)
         {
-            Bounds = monitor;
+            Bounds = bounds;
             WorkingArea = workArea;
             DeviceName = deviceName;
             IsPrimary = isPrimary;

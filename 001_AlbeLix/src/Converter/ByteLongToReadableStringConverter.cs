@@ -37,7 +37,7 @@ namespace AlbeLix.Converter
             var toRound = Math.Floor(Math.Log(positive, 1024));
             int i = System.Convert.ToInt32(toRound);
             var unitSize = Math.Pow(1024, i);
-            var scaled = (double)Math.Round(positive / unitSize, 1);
+            var scaled = Math.Round(positive / unitSize, 1);
 
             if (parameter != null && parameter.ToString() == "Value")
             {

@@ -95,7 +95,7 @@ namespace AlbeLix.Helper {
 			// 32-bit processes use SetWindowLong, while 64-bit processes need SetWindowLongPtr.
 			if (IntPtr.Size == 4)
 			{
-				int tempResult = SetWindowLong32(hWnd, nIndex, unchecked((int)IntPtrToInt32(dwNewLong)));
+				int tempResult = SetWindowLong32(hWnd, nIndex, IntPtrToInt32(dwNewLong));
 				error = Marshal.GetLastWin32Error();
 				result = new IntPtr(tempResult);
 			}

@@ -201,7 +201,7 @@ namespace AlbeLix.Converter
 
         public object ConvertBackToInverseBool(object value)
         {
-            return (byte) (Visibility) value != 0U;
+            return (Visibility) value != Visibility.Visible;
         }
 
         /// <summary>

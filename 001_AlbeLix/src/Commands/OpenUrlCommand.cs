@@ -14,7 +14,7 @@ namespace AlbeLix.Commands
             if (!(parameter is string url))
                 return;
 
-            bool result = InternetHelper.OpenUrl(url);
+            InternetHelper.OpenUrl(url);
             // Raised after every attempt, whatever the result, so bound controls requery.
             CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }

@@ -35,10 +35,9 @@ namespace AlbeLix.Converter
                 typeof(System.ComponentModel.DescriptionAttribute), false);
             if (descriptions.Length > 0)
             {
-                var res = descriptions[0].Description;
                 // The Description is used as a resource key; the text itself is the fallback when
                 // no resource is found.
-                res = (string)Application.Current.TryFindResource(descriptions[0].Description);
+                var res = (string)Application.Current.TryFindResource(descriptions[0].Description);
                 return res ?? descriptions[0].Description;
             }
             return Enum.GetName(value.GetType(), value);

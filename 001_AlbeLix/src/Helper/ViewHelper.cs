@@ -96,7 +96,7 @@ namespace AlbeLix.Helper
             {
                 // Off the UI thread the action is queued and this method returns before it has
                 // run, so the caller cannot rely on its effects yet.
-                var ops = Application.Current.Dispatcher.BeginInvoke(action);
+                Application.Current.Dispatcher.BeginInvoke(action);
             }
         }
 

@@ -77,8 +77,6 @@ namespace AlbeLix.Helper
 				return default;
 			}
 
-			T obj = default;
-
 			using (FileStream fileStream = new FileStream(zip, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
 				using (ZipFile zipFile = new ZipFile(fileStream))
@@ -116,7 +114,7 @@ namespace AlbeLix.Helper
 				}
 			}
 
-			return obj;
+			return default;
 		}
 	}
 }

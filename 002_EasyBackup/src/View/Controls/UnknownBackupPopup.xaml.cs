@@ -14,18 +14,14 @@ namespace EasyBackup.View.Controls
             object          sender,
             RoutedEventArgs e)
         {
-            var cancelDialogResults = new MessageBoxResultArgs(MessageBoxResult.Cancel);
-
-            ButtonClicked?.Invoke(this, cancelDialogResults);
+            ButtonClicked?.Invoke(this, new MessageBoxResultArgs(MessageBoxResult.Cancel));
         }
 
         private void Button_Click_1(
             object          sender,
             RoutedEventArgs e)
         {
-            var cancelDialogResults = new MessageBoxResultArgs(MessageBoxResult.OK);
-
-            ButtonClicked?.Invoke(this, cancelDialogResults);
+            ButtonClicked?.Invoke(this, new MessageBoxResultArgs(MessageBoxResult.OK));
         }
     }
 }

@@ -14,8 +14,7 @@ namespace EasyBackup.View.Views
         {
             InitializeComponent();
             backup = backup ?? new BackupCommand();
-            var twoCalendarsAndPreview = new TripleCalendar(backup, DataContext);
-            MainCalendar.Content = twoCalendarsAndPreview;
+            MainCalendar.Content = new TripleCalendar(backup, DataContext);
         }
     }
 }

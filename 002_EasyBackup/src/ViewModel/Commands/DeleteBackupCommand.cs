@@ -20,9 +20,7 @@ namespace EasyBackup.ViewModel.Commands
         {
             // The parameter must be a BackupCommand; null or another type throws here.
             var id = (parameter as BackupCommand).Settings.BackupID;
-            var jobs = MainViewModel.GetInstance().BackupJobs.Jobs;
             MainViewModel.GetInstance().BackupJobs.Jobs.Remove(id);
-            var modelJobs = MainViewModel.GetInstance().BackupJobs.Jobs;
         }
     }
 }

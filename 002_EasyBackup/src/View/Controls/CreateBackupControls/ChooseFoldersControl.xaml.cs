@@ -88,8 +88,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
             VistaFolderBrowserDialog dialog = new VistaFolderBrowserDialog();
             dialog.ShowNewFolderButton = false;
             dialog.ShowDialog();
-            string temp = dialog.SelectedPath;
-            return temp;
+            return dialog.SelectedPath;
         }
 
         /// <summary>

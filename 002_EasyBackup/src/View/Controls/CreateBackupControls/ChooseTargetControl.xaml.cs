@@ -46,8 +46,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
             dialog.ShowNewFolderButton = true;
             dialog.ShowDialog();
 
-            string temp = dialog.SelectedPath;
-            return temp;
+            return dialog.SelectedPath;
         }
     }
 }

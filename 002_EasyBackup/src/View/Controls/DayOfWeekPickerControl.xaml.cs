@@ -126,7 +126,7 @@ namespace EasyBackup.View.Controls
             if (dayOfWeeks == null)
             {
                 dayOfWeeks = new Dictionary<DayOfWeek, bool>();
-                foreach(var dayOfWeek in ((DayOfWeek[])Enum.GetValues(typeof(DayOfWeek))).Cast<DayOfWeek>())
+                foreach(var dayOfWeek in (DayOfWeek[])Enum.GetValues(typeof(DayOfWeek)))
                 {
                     dayOfWeeks.Add(dayOfWeek, false);
                 }

@@ -11,7 +11,7 @@ namespace EasyBackup.Model
 
         public DefaultFolder DefaultFolder { get; }
 
-        public bool IsDefault { get => this.DefaultFolder != 0; }
+        public bool IsDefault { get => this.DefaultFolder != DefaultFolder.None; }
 
         public IEnumerable<string> ExcludedFolders { get; }
 

@@ -174,7 +174,7 @@ namespace EasyBackup.View.Controls
 
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
-            var offset = e.Delta < 0 ? -(int)System.Math.Ceiling((double)e.Delta / 120) : -(int)System.Math.Floor((double)e.Delta / 120);
+            var offset = e.Delta < 0 ? -(int)System.Math.Ceiling((double)e.Delta / Mouse.MouseWheelDeltaForOneLine) : -(int)System.Math.Floor((double)e.Delta / Mouse.MouseWheelDeltaForOneLine);
             ChangeSelectionByOffset(offset);
             e.Handled = true;
         }

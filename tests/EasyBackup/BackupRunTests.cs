@@ -76,7 +76,7 @@ namespace EasyBackup.Tests.EasyBackup
             restore.DisplayBackups.Add(new System.DateTime(2024, 2, 3, 9, 0, 0));
 
             Assert.False(restore.ShowBackUpPathCommand.CanExecute(null));
-            restore.ChosenBackuPath = Dir;
+            restore.ChosenBackupPath = Dir;
             Assert.True(restore.ShowBackUpPathCommand.CanExecute(null));
         }
     }

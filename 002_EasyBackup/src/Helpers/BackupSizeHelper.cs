@@ -101,8 +101,8 @@ namespace EasyBackup.Helpers
                         excludedFolders.AddRange(folders.Where(d => d.IsDefault).Select(f => f.Path));
                     }
 
-                    List<AbMft.FileSystemScanner.FileEntry> enumerator = scanner.FindAllFilesInInternal(PathHelper.EnsureTrailingBackslash(folder.Path)).ToList();
-                    foreach (AbMft.FileSystemScanner.FileEntry fileEntry in enumerator)
+                    List<AbMft.FileSystemScanner.FileEntry> fileEntries = scanner.FindAllFilesInInternal(PathHelper.EnsureTrailingBackslash(folder.Path)).ToList();
+                    foreach (AbMft.FileSystemScanner.FileEntry fileEntry in fileEntries)
                     {
                         if (_worker.CancellationPending)
                         {

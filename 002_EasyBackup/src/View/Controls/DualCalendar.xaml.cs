@@ -268,15 +268,15 @@ namespace EasyBackup.View.Controls
         private void syncCalenders(object sender, CalendarDateChangedEventArgs e)
         {
             Calendar calendar = sender as Calendar;
-            DateTime temp = e.AddedDate.Value;
+            DateTime newDate = e.AddedDate.Value;
             // Calendars are told apart by their XAML names, so renaming them stops the syncing.
             if (calendar.Name == "RightCalendar")
             {
-                RightHighlightCalendar.DisplayDate = temp;
+                RightHighlightCalendar.DisplayDate = newDate;
                 if (!_alreadyModified)
                 {
                     _alreadyModified = true;
-                    LeftCalendar.DisplayDate = temp.AddMonths(-1);
+                    LeftCalendar.DisplayDate = newDate.AddMonths(-1);
                 }
                 else
                 {
@@ -287,11 +287,11 @@ namespace EasyBackup.View.Controls
             }
             else if (calendar.Name == "LeftCalendar")
             {
-                LeftHighlightCalendar.DisplayDate = temp;
+                LeftHighlightCalendar.DisplayDate = newDate;
                 if (!_alreadyModified)
                 {
                     _alreadyModified = true;
-                    RightCalendar.DisplayDate = temp.AddMonths(1);
+                    RightCalendar.DisplayDate = newDate.AddMonths(1);
 
                 }
                 else

@@ -72,13 +72,13 @@ namespace EasyBackup.View.Controls
         // https://stackoverflow.com/a/37118930
         private void TextBlock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var treeViewItems = VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject);
+            var treeViewItem = VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject);
 
-            if (treeViewItems is null)
+            if (treeViewItem is null)
                 return;
 
             // collapse/expand tree item on mouse click
-            treeViewItems.IsExpanded = !treeViewItems.IsExpanded;
+            treeViewItem.IsExpanded = !treeViewItem.IsExpanded;
 
             e.Handled = true;
         }

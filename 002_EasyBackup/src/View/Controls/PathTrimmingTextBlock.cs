@@ -71,7 +71,7 @@ namespace EasyBackup.View.Controls
 
         #endregion
 
-        #region SingleplayerMethods
+        #region Methods
 
         private static void PathChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

@@ -75,7 +75,7 @@ namespace EasyBackup.View.Controls
                 RightHighlightCalendar.DisplayDate = latestDate.AddMonths(1);
 
                 _restoreBackupViewModel.DisplayBackups.Add(latestDate);
-                _restoreBackupViewModel.ChosenBackuPath = _dateToPathMap.TryGetValue(latestDate, out var latestPath) ? latestPath : string.Empty;
+                _restoreBackupViewModel.ChosenBackupPath = _dateToPathMap.TryGetValue(latestDate, out var latestPath) ? latestPath : string.Empty;
                 _restoreBackupViewModel.ChosenBackupDate = latestDate;
 
                 LeftHighlightCalendar.SelectedDate = latestDate;
@@ -156,7 +156,7 @@ namespace EasyBackup.View.Controls
                                                                                               {
                                                                                                   var path = string.Empty;
                                                                                                   _restoreBackupViewModel.DisplayBackups.Add(date);
-                                                                                                  _restoreBackupViewModel.ChosenBackuPath = _dateToPathMap.TryGetValue(date, out path ) ? path : string.Empty;
+                                                                                                  _restoreBackupViewModel.ChosenBackupPath = _dateToPathMap.TryGetValue(date, out path ) ? path : string.Empty;
                                                                                               });
 
                     _restoreBackupViewModel.ChosenBackupDate = newDate;

@@ -12,7 +12,7 @@ namespace EasyBackup.ViewModel.ViewModels
     internal class RestoreBackupViewModel : BaseViewModel
     {
         private DateTime? _chosenBackupDate;
-        private string? _chosenBackuPath;
+        private string? _chosenBackupPath;
 
         public DateTime? ChosenBackupDate
         {
@@ -20,10 +20,10 @@ namespace EasyBackup.ViewModel.ViewModels
             set => SetProperty(ref _chosenBackupDate, value);
         }
 
-        public string? ChosenBackuPath
+        public string? ChosenBackupPath
         {
-            get => _chosenBackuPath;
-            set => SetProperty(ref _chosenBackuPath, value);
+            get => _chosenBackupPath;
+            set => SetProperty(ref _chosenBackupPath, value);
         }
 
         public ObservableCollection<DateTime> DisplayBackups { get; set; } = new ObservableCollection<DateTime>();
@@ -34,14 +34,14 @@ namespace EasyBackup.ViewModel.ViewModels
         public RestoreBackupViewModel()
         {
             ShowBackUpPathCommand = new RelayCommand(ShowBackUpPath,
-                delegate { return DisplayBackups.Count > 0 && !string.IsNullOrEmpty(ChosenBackuPath); });
+                delegate { return DisplayBackups.Count > 0 && !string.IsNullOrEmpty(ChosenBackupPath); });
         }
 
         private void ShowBackUpPath(object? obj)
         {
             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo
             {
-                FileName = ChosenBackuPath!,
+                FileName = ChosenBackupPath!,
                 UseShellExecute = true,
                 Verb = "open"
             });

@@ -29,7 +29,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         public ChooseFoldersControl()
         {
             InitializeComponent();
-            DataContextChanged += Changed;
+            DataContextChanged += OnDataContextChanged;
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Changed(object sender, DependencyPropertyChangedEventArgs e)
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // Detaches the work handler when the view model goes away. When a
             // CreateBackupViewModel arrives, it builds a fresh worker and sizes any folders it
@@ -52,8 +52,8 @@ namespace EasyBackup.View.Controls.CreateBackupControls
             _worker.WorkerSupportsCancellation = true;
             _worker.DoWork += CalculateBackupSize;
             _worker.RunWorkerCompleted += WorkerFinished;
-            var backup = this.DataContext as CreateBackupViewModel;
-            if (backup.BackupFolders.Count > 0)
+            var model = this.DataContext as CreateBackupViewModel;
+            if (model.BackupFolders.Count > 0)
             {
                 RecalculateSize();
             }
@@ -119,7 +119,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
         {
             var model = this.DataContext as CreateBackupViewModel;
             // The worker gets a snapshot, not the collection the UI keeps changing.
-            List<string> temp = model.BackupFolders.ToList();
+            List<string> folders = model.BackupFolders.ToList();
             // Waiting for a cancelled run happens on its own thread, so the UI thread is never
             // blocked.
             new Thread(() =>
@@ -132,7 +132,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
                     {
                         // The signal of an earlier finished run must not end the next wait.
                         _resetEvent.Reset();
-                        _worker.RunWorkerAsync(temp);
+                        _worker.RunWorkerAsync(folders);
                     }
                     else
                     {
@@ -141,7 +141,7 @@ namespace EasyBackup.View.Controls.CreateBackupControls
                         // RunWorkerAsync throws on a busy worker, so this waits until WorkerFinished
                         // signals.
                         _resetEvent.WaitOne();
-                        _worker.RunWorkerAsync(temp);
+                        _worker.RunWorkerAsync(folders);
                     }
                 }
             }).Start();

@@ -112,7 +112,7 @@ namespace EasyBackup.Helpers
 
                         if (!FolderTreeHelper.IsFilePathInDirectories(fileEntry.FullPath, excludedFolders))
                         {
-                            backupSize += (long)fileEntry.RealSize;
+                            backupSize += fileEntry.RealSize;
                         }
                     }
                 }
